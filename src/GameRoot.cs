@@ -16,7 +16,7 @@ public class GameRoot : SingletonNode<GameRoot> {
 	// Master Asset Definitions
 	//
 
-	public CharacterAsset MasterCharacter;
+	public CharacterAssetManager MasterCharacter;
 	public GameSettingsAsset MasterGameSettings;
 	public GameTextAsset MasterGameText;
 	public ShopConversationAsset MasterShopConversation;
@@ -77,7 +77,7 @@ public class GameRoot : SingletonNode<GameRoot> {
 		}
 	}
 
-	public void SendInterStateMessage<T>(string key, object data) where T : StateMachine {
+	public void SendInterStateMessage<T>(string key, object data = null) where T : StateMachine {
 		StartCoroutine(enumSendInterStateMessage<T>(key, data));
 	}
 

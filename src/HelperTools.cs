@@ -20,12 +20,51 @@ public class HelperTools {
 		return (System.Guid.NewGuid().ToString());
 	}
 
+	public enum LogLevel {
+		PRODUCTION,
+		ERROR,
+		Debug,
+		Info,
+	}
+
+	public enum ConsoleColor {
+		WHITE,
+	}
+
+	public enum DebuggingTypeEnum {
+		GnomeEngine,
+		Hori,
+	}
+
+	public enum DebugLogLevel {
+		LEVEL_0,
+		LEVEL_1,
+	}
+
+	public enum DebugFilter {
+		System,
+		DebugMore,
+	}
+
 	/// Debug Log is not Directly Accessible from MiniJSON Use Pass In Common Mono Debug.log
 	/// <summary>
-	/// Debug logging hook; the information is currently discarded
+	/// Debug logging hook; prints the information through the engine's log
 	/// </summary>
 	/// <param name="str">The Information to be logged</param>
 	public static void DebugLog(string str, int level = 0){ 
+		Debug.Log(str);
+	}
+
+	public static void DebugLog(string str, ConsoleColor color){
+		DebugLog(str);
+	}
+
+	public static void DebugLog(string str, LogLevel level){
+		DebugLog(str, (int)level);
+	}
+
+	public static void DebugLog(string str, DebugFilter filter){
+		DebugLog(str, (int)filter);
 	}
 
 

@@ -11,7 +11,7 @@ public class MyPageScreenUIController : DRANETECController
 	/// <summary>
 	/// Animates the screen's buttons in and out. Hiding it is what starts the walk to the gate.
 	/// </summary>
-	[SerializeField] private DRANETECLayoutTransition layoutTransitioner;
+	[SerializeField] private DRANETECTransition layoutTransitioner;
 	[SerializeField] private DRANETECSelectorAnimator treasureBoxAnimator;
     [SerializeField] private DRANETECSelector treasureBoxSelector;
     private bool allowMoveAvatarToGate = false;

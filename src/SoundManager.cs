@@ -250,7 +250,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 	}	
 
 	///////////////////////////////////////////////////////////////////////////////
-	public void StopUIClip(string handle_id, float fade_out) {
+	public void StopUIClip(string handle_id, float fade_out = 0.0f) {
 		int sound_id = 0;
 		if (this.slotKeyHandleList.TryGetValue (handle_id, out sound_id)) {			
 			this.Stop(sound_id, fade_out);
@@ -519,7 +519,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 	}	
 
 	///////////////////////////////////////////////////////////////////////////////
-	public void Mute(SoundClipData.ClipType audio_type, bool value = true , bool force_flag = false) {
+	public void Mute(SoundClipData.ClipType audio_type, bool isMute = true , bool force_flag = false) {
 
 		HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]", DateTime.UtcNow.ToString (), GetType ().Name, System.Reflection.MethodBase.GetCurrentMethod().Name), HelperTools.ConsoleColor.WHITE);
 		
@@ -527,9 +527,9 @@ public class SoundManager : SingletonNode<SoundManager> {
 		// and the flags are never changed here.
 		if(force_flag) {
 			if(audio_type == SoundClipData.ClipType.SE) {
-				isSEMute = value;
+				isSEMute = isMute;
 			}else {
-				isBGMMute = value;
+				isBGMMute = isMute;
 			}
 		}else {
 			if(audio_type == SoundClipData.ClipType.BGM && isBGMMute) {
@@ -549,7 +549,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 			}
 
 			if(slot.Source.enabled) {
-				slot.Source.mute = value;
+				slot.Source.mute = isMute;
 			}
 		}
 		foreach(SoundClipData slot in soundClipDataList) {
@@ -559,7 +559,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 			}
 			
 			if(slot.Source != null) {
-				slot.Source.mute = value;
+				slot.Source.mute = isMute;
 			}
 		}
 		

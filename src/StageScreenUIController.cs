@@ -10,7 +10,7 @@ public class StageScreenUIController : DRANETECController
 	#region SerializedFields
 	[SerializeField] GameTextAsset masterGameText;
 	[SerializeField] StageSettingsAsset masterStageSettings;
-	[SerializeField] CharacterAsset masterCharacter;
+	[SerializeField] CharacterAssetManager masterCharacter;
 	#endregion
 
 	#region Cached References
@@ -337,7 +337,7 @@ public class StageScreenUIController : DRANETECController
 	/// </summary>
 	IEnumerator simulateGameOverDie(){
 		float counter = 0f;
-		gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAsset.CharacterNameEnum)activeMainCharacter, CharacterAsset.DirectionEnum.RIGHT);
+		gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAssetManager.CharacterNameEnum)activeMainCharacter, CharacterAssetManager.DirectionEnum.RIGHT);
 		while(true){
 			// customDeltaTime is used rather than Unity's deltaTime, so the spin follows the
 			// game's own time scaling.
@@ -346,15 +346,15 @@ public class StageScreenUIController : DRANETECController
 				
 			if (cur_time >= 0.75f)
 			{
-				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAsset.CharacterNameEnum)activeMainCharacter, CharacterAsset.DirectionEnum.DOWN);
+				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAssetManager.CharacterNameEnum)activeMainCharacter, CharacterAssetManager.DirectionEnum.DOWN);
 			}
 			else if (cur_time >= 0.5f)
 			{
-				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAsset.CharacterNameEnum)activeMainCharacter, CharacterAsset.DirectionEnum.LEFT);
+				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAssetManager.CharacterNameEnum)activeMainCharacter, CharacterAssetManager.DirectionEnum.LEFT);
 			}
 			else if (cur_time >= 0.25f)
 			{
-				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAsset.CharacterNameEnum)activeMainCharacter, CharacterAsset.DirectionEnum.UP);
+				gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAssetManager.CharacterNameEnum)activeMainCharacter, CharacterAssetManager.DirectionEnum.UP);
 			}
 
 			if(cur_time == 1f)
@@ -364,7 +364,7 @@ public class StageScreenUIController : DRANETECController
 			yield return null;
 		}
 		counter = 0f;
-		gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAsset.CharacterNameEnum)activeMainCharacter, CharacterAsset.DirectionEnum.DIED);
+		gameOverUICharacter.sprite2D = masterCharacter.GetCharacterSprite((CharacterAssetManager.CharacterNameEnum)activeMainCharacter, CharacterAssetManager.DirectionEnum.DIED);
 
 	}
 	/// <summary>

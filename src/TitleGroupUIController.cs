@@ -39,7 +39,7 @@ public class TitleGroupUIController : DRANETECController
                                   DateTime.UtcNow,
                                   GetType().Name,
                                   System.Reflection.MethodBase.GetCurrentMethod().Name),
-                             (int)LogLevel.Debug);
+                             (int)HelperTools.LogLevel.Debug);
 
         // Back is ignored until UpdateUI has run once, so a quit prompt cannot open over a screen
         // that is still being set up.
@@ -49,7 +49,7 @@ public class TitleGroupUIController : DRANETECController
                                       DateTime.UtcNow,
                                       GetType().Name,
                                       System.Reflection.MethodBase.GetCurrentMethod().Name),
-                                 (int)LogLevel.Info);
+                                 (int)HelperTools.LogLevel.Info);
             return;
         }
 
@@ -60,7 +60,7 @@ public class TitleGroupUIController : DRANETECController
                                                              {
                                                                  // Only YES quits; cancel or any other button value
                                                                  // just closes the prompt.
-                                                                 if (val == (int)ViewManager.ButtonTypeEnum.YES)
+                                                                 if (val == (int)ViewManager.ConfirmButtonIndexEnum.YES)
                                                                  {
                                                                      Application.Quit();
                                                                  }

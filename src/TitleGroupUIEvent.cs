@@ -15,7 +15,7 @@ public class TitleGroupUIEvent : DRANETECEventReceiver {
         HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]", System.DateTime.UtcNow,
                                                                 GetType().Name,
                                                                 System.Reflection.MethodBase.GetCurrentMethod().Name),
-                                                                (int)LogLevel.Debug);
+                                                                (int)HelperTools.LogLevel.Debug);
 
         SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.BUTTON_START);
     }
@@ -25,7 +25,7 @@ public class TitleGroupUIEvent : DRANETECEventReceiver {
         HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]", System.DateTime.UtcNow,
                                                                 GetType().Name,
                                                                 System.Reflection.MethodBase.GetCurrentMethod().Name),
-                                                                (int)LogLevel.Debug);
+                                                                (int)HelperTools.LogLevel.Debug);
 
         SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.BUTTON_DECIDE);
     }
@@ -35,7 +35,7 @@ public class TitleGroupUIEvent : DRANETECEventReceiver {
         HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]", System.DateTime.UtcNow,
                                                                 GetType().Name,
                                                                 System.Reflection.MethodBase.GetCurrentMethod().Name),
-                                                                (int)LogLevel.Debug);
+                                                                (int)HelperTools.LogLevel.Debug);
 
         SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.BUTTON_DECIDE);    }
 

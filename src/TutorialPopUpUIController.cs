@@ -116,7 +116,7 @@ public class TutorialPopUpUIController : DRANETECController
                                   DateTime.UtcNow,
                                   GetType().Name,
                                   System.Reflection.MethodBase.GetCurrentMethod().Name),
-                             (int)LogLevel.Info);
+                             (int)HelperTools.LogLevel.Info);
 
         if(IsNotUpdatedYet)
         {
@@ -124,7 +124,7 @@ public class TutorialPopUpUIController : DRANETECController
                                       DateTime.UtcNow,
                                       GetType().Name,
                                       System.Reflection.MethodBase.GetCurrentMethod().Name),
-                                 (int)LogLevel.Info);
+                                 (int)HelperTools.LogLevel.Info);
             return;
         }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 
 [Serializable]
-public class CharacterAsset : ScriptableObject
+public class CharacterAssetManager : SingletonNode<CharacterAssetManager>
 {
 	public enum GenderEnum
 	{

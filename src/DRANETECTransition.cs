@@ -11,7 +11,7 @@ using UnityEngine;
 ///     3.调用Show/Hide方法可启动过渡 
 /// 
 /// </summary>
-public class DRANETECLayoutTransition : MonoBehaviour
+public class DRANETECTransition : MonoBehaviour
 {
     /// <summary>
     /// 过渡类型设定
