@@ -95,28 +95,31 @@ namespace Player
 
         static void Click(string name, int index)
         {
-            foreach (DRANETECController view in Views())
+            // The top view whose receiver names that button, else the top one that takes any button.
+            var receivers = Views().SelectMany(v => v.GetComponents<DRANETECEventReceiver>()).ToList();
+            DRANETECEventReceiver receiver = receivers.FirstOrDefault(r => Mentions(r.GetType(), name)) ?? receivers.FirstOrDefault(r => Mentions(r.GetType(), "ButtonClick"));
+            if (receiver == null)
             {
-                foreach (DRANETECEventReceiver receiver in view.GetComponents<DRANETECEventReceiver>())
+                Console.WriteLine("no open view handles " + name);
+                return;
+            }
+            Transform t = receiver.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name && x.GetComponent<DRANETECLayoutBase>() != null);
+            DRANETECLayoutBase layout = t != null ? t.GetComponent<DRANETECLayoutBase>() : (DRANETECLayoutBase)SceneData.AddComponent(Child(receiver.gameObject, name), typeof(DRANETECLayoutBase));
+            if (index < 0)
+            {
+                receiver.ReceivedEvent("ButtonClick", layout);
+            }
+            else
+            {
+                DRANETECListItem item = receiver.GetComponentsInChildren<DRANETECListItem>().FirstOrDefault(x => x.ListIndex == index);
+                if (item == null)
                 {
-                    if (!Mentions(receiver.GetType(), name)) continue;
-                    Transform t = view.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name && x.GetComponent<DRANETECLayoutBase>() != null);
-                    DRANETECLayoutBase layout = t != null ? t.GetComponent<DRANETECLayoutBase>() : (DRANETECLayoutBase)SceneData.AddComponent(Child(view.gameObject, name), typeof(DRANETECLayoutBase));
-                    if (index < 0)
-                    {
-                        receiver.ReceivedEvent("ButtonClick", layout);
-                    }
-                    else
-                    {
-                        DRANETECListItem item = view.GetComponentsInChildren<DRANETECListItem>().FirstOrDefault(x => x.ListIndex == index);
-                        if (item == null) { Console.WriteLine("no list item " + index); return; }
-                        receiver.ReceivedEvent("ButtonClick", layout, item);
-                    }
-                    Frames(1);
+                    Console.WriteLine("no list item " + index);
                     return;
                 }
+                receiver.ReceivedEvent("ButtonClick", layout, item);
             }
-            Console.WriteLine("no open view handles " + name);
+            Frames(1);
         }
 
         static GameObject Child(GameObject parent, string name)
@@ -175,7 +178,8 @@ namespace Player
             {
                 UIInput input = view.GetComponentsInChildren<UIInput>(true).FirstOrDefault(x => x.name == name);
                 if (input == null) continue;
-                input.value = text;
+                input.value = "";
+                input.Insert(text);
                 Frames(1);
                 return;
             }

@@ -122,6 +122,10 @@ namespace Player
                 }
                 SceneData.FillReferences(go, Shared);
             }
+            // An object a field names as a prefab is a template: it stays inactive, as an asset would.
+            foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                foreach (var f in SceneData.SerializedFields(c.GetType()).Where(f => f.Name.Contains("Prefab") && typeof(Component).IsAssignableFrom(f.FieldType)))
+                    (f.GetValue(c) as Component)?.gameObject.SetActive(false);
             return go;
         }
     }

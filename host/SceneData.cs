@@ -156,9 +156,16 @@ namespace Player
             return null;
         }
 
-        /// <summary>The component of that type on the prefab's object of that name, added where missing.</summary>
+        /// <summary>The component of that type on the prefab's object of that name ("name:Type" for a subclass), added where missing.</summary>
         public static Component NamedComponent(string name, Type type)
         {
+            // "object:Type" names a subclass of the field's type.
+            string[] typed = name.Split(':');
+            if (typed.Length > 1)
+            {
+                name = typed[0];
+                type = typeof(GameRoot).Assembly.GetType(typed[1]);
+            }
             Transform t = PrefabRoot.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
             GameObject go = t != null ? t.gameObject : NewChild(PrefabRoot, name);
             return go.GetComponent(type) ?? AddComponent(go, type);

@@ -120,6 +120,15 @@ public class CharacterAssetManager : SingletonNode<CharacterAssetManager>
 
 
 	/// <summary>
+	/// The characters whose CharacterType is VILLAGER: the ones who walk about the home page.
+	/// </summary>
+	public List<CharacterSet> GetVilagers()
+	{
+		return charSetList.FindAll(x => x.CharacterType == "VILLAGER");
+	}
+
+
+	/// <summary>
 	/// spriteList holds 8 sprites per character in the order down, up, right, left, each two apart,
 	/// e.g. id 3 facing UP reads index 26.
 	/// </summary>

@@ -40,7 +40,7 @@ public class CharacterDetailPopUpUIController : DRANETECController
         CharacterAssetManager.CharacterSet cs = SingletonNode<CharacterAssetManager>.Instance.GetCharSet((CharacterAssetManager.CharacterNameEnum)CharacterID);
 
         // Every value other than MALE shows the "F" gender marker.
-        if(cs.Gender == CharacterDataTable.GenderTypeEnum.MALE)
+        if(cs.Gender == CharacterAssetManager.GenderEnum.MALE)
         {
             this.genderSelector.SetActive("M");
         }else{

@@ -392,7 +392,7 @@ public class DemonLordScript : BossScript
         // Play boss summon animation
         animator.updateMode = AnimatorUpdateMode.UnscaledTime;
 
-        if (bossAnimationType == AnimationType.NINJA_FROG)
+        if (bossAnimationType == BossAnimationType.BOSS_ANIMATION_GROUNDED)
         {
             SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.SE_BOSS_POP_01);
         }

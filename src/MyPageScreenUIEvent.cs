@@ -135,7 +135,7 @@ public class MyPageScreenUIEvent : DRANETECEventReceiver
                             SingletonNode<ViewManager>.Instance.PushEventData(DefaultController, new UIHelpers.UIEventData("ShowCharacterDetail", paramData));
                             // The touch flag is recorded after the detail event is pushed, and is
                             // recorded on every tap of that character.
-                            SingletonNode<UserStatusManager>.Instance.UpdateCharacterCollection((int)cData.NameID, (int)UserDataManager.CollectionFlagEnum.FLAG_TOUCH);
+                            SingletonNode<UserStatusManager>.Instance.UpdateCharacterCollection((int)cData.NameID, (int)CharacterCollectionScreenUIListItem.BookStatusEnum.NEW);
                         }
                     }
                 }

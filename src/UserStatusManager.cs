@@ -24,6 +24,9 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 		USER_GUID,
 		USER_STATUS_SNS_TROPHY,
 		USER_STATUS_ANNOUNCE_CHECK,
+		USER_STATUS_IS_RETRYING_CURENT_STAGE,
+		USER_STATUS_IS_GAMEPLAY_TUTORIAL_DONE,
+		USER_STATUS_IS_BOSS_TUTORIAL_DONE,
 	}
 
 	/// <summary>
@@ -43,6 +46,11 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 			return string.Format("{0};{1};{2};{3}", BestTime, TrophyList[0], TrophyList[1], TrophyList[2]);
 		}
 	}
+
+	/// <summary>
+	/// The coins a new player starts with.
+	/// </summary>
+	private const int START_COIN = 100;
 
 	public bool IsOmotenashiInitialized { get; set; }
 	public bool IsOFFLINEMode { get; set; }
@@ -79,6 +87,18 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 		if (storage.Read<Dictionary<int, bool>>(UserStatusSaveKeyEnum.USER_STATUS_ANNOUNCE_CHECK.ToString()) == null)
 		{
 			storage.Save(UserStatusSaveKeyEnum.USER_STATUS_ANNOUNCE_CHECK.ToString(), new Dictionary<int, bool>());
+		}
+		if (storage.Read<object>(UserStatusSaveKeyEnum.USER_STATUS_TOTAL_COIN.ToString()) == null)
+		{
+			storage.Save(UserStatusSaveKeyEnum.USER_STATUS_TOTAL_COIN.ToString(), START_COIN);
+		}
+		if (storage.Read<List<int>>(UserStatusSaveKeyEnum.USER_STATUS_OWNED_ITEM_LIST.ToString()) == null)
+		{
+			storage.Save(UserStatusSaveKeyEnum.USER_STATUS_OWNED_ITEM_LIST.ToString(), new List<int> { 0, 0 });
+		}
+		if (storage.Read<List<int>>(UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST.ToString()) == null)
+		{
+			ReInitUserCharacterList();
 		}
 	}
 
@@ -212,6 +232,93 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 
 	#endregion
 
+	#region STAGE
+
+	private int lastPlayedArea, lastPlayedStage;
+
+	/// <summary>
+	/// The furthest area reached, 0-based.
+	/// </summary>
+	public int CurrentArea
+	{
+		get { return storage.Read<int>(UserStatusSaveKeyEnum.USER_STATUS_CURRENT_AREA.ToString()); }
+		set { storage.Save(UserStatusSaveKeyEnum.USER_STATUS_CURRENT_AREA.ToString(), value); }
+	}
+
+	/// <summary>
+	/// The furthest stage reached in CurrentArea, 0-based.
+	/// </summary>
+	public int CurrentStage
+	{
+		get { return storage.Read<int>(UserStatusSaveKeyEnum.USER_STATUS_CURRENT_STAGE.ToString()); }
+		set { storage.Save(UserStatusSaveKeyEnum.USER_STATUS_CURRENT_STAGE.ToString(), value); }
+	}
+
+	/// <summary>
+	/// Set once the gameplay tutorial has been shown.
+	/// </summary>
+	public bool IsGamePlayTutorialFlag
+	{
+		get { return storage.Read<bool>(UserStatusSaveKeyEnum.USER_STATUS_IS_GAMEPLAY_TUTORIAL_DONE.ToString()); }
+		set { storage.Save(UserStatusSaveKeyEnum.USER_STATUS_IS_GAMEPLAY_TUTORIAL_DONE.ToString(), value); }
+	}
+
+	/// <summary>
+	/// Set once the boss tutorial has been shown.
+	/// </summary>
+	public bool IsBossTutorialFlag
+	{
+		get { return storage.Read<bool>(UserStatusSaveKeyEnum.USER_STATUS_IS_BOSS_TUTORIAL_DONE.ToString()); }
+		set { storage.Save(UserStatusSaveKeyEnum.USER_STATUS_IS_BOSS_TUTORIAL_DONE.ToString(), value); }
+	}
+
+	/// <summary>
+	/// True once the final stage (area 9, stage 7) has been cleared.
+	/// </summary>
+	public bool IsGameCompleted
+	{
+		get { return findStageClearData(8, 6) != null; }
+	}
+
+	private StageClearData findStageClearData(int area_id, int stage_id)
+	{
+		return storage.Read<List<StageClearData>>(UserStatusSaveKeyEnum.USER_STATUS_TROPHY.ToString()).Find(x => x.AreaId == area_id && x.StageId == stage_id);
+	}
+
+	/// <summary>
+	/// The stage's best clear; an empty record (no time, no trophies) when it was never cleared.
+	/// </summary>
+	public StageClearData GetStageClearData(int area_id, int stage_id)
+	{
+		return findStageClearData(area_id, stage_id) ?? new StageClearData() { AreaId = area_id, StageId = stage_id };
+	}
+
+	/// <summary>
+	/// The best clear of the stage stored last.
+	/// </summary>
+	public StageClearData GetLastPlayedStageClearData()
+	{
+		return GetStageClearData(lastPlayedArea, lastPlayedStage);
+	}
+
+	/// <summary>
+	/// The sum of the best times of every cleared stage up to and including that one.
+	/// </summary>
+	public float GetTotalBestTimeUntilNow(int area_id, int stage_id)
+	{
+		float total = 0f;
+		foreach (StageClearData clear_data in storage.Read<List<StageClearData>>(UserStatusSaveKeyEnum.USER_STATUS_TROPHY.ToString()))
+		{
+			if (clear_data.AreaId < area_id || (clear_data.AreaId == area_id && clear_data.StageId <= stage_id))
+			{
+				total += clear_data.BestTime;
+			}
+		}
+		return total;
+	}
+
+	#endregion
+
 	#region TROPHY
 
 	private Dictionary<int, long> snsTrophyList
@@ -219,13 +326,27 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 		get { return storage.Read<Dictionary<int, long>>(UserStatusSaveKeyEnum.USER_STATUS_SNS_TROPHY.ToString()); }
 	}
 
+	/// <summary>
+	/// Keeps the best of the stage's clears: the shortest time and every trophy ever earned.
+	/// </summary>
 	public void SetStageClearData(int area_id, int stage_id, StageClearData clear_data)
 	{
 		List<StageClearData> clear_list = storage.Read<List<StageClearData>>(UserStatusSaveKeyEnum.USER_STATUS_TROPHY.ToString());
-		clear_data.AreaId = area_id;
-		clear_data.StageId = stage_id;
-		clear_list.RemoveAll(x => x.AreaId == area_id && x.StageId == stage_id);
-		clear_list.Add(clear_data);
+		StageClearData best = clear_list.Find(x => x.AreaId == area_id && x.StageId == stage_id);
+		lastPlayedArea = area_id;
+		lastPlayedStage = stage_id;
+		if (best == null)
+		{
+			clear_data.AreaId = area_id;
+			clear_data.StageId = stage_id;
+			clear_list.Add(clear_data);
+			return;
+		}
+		best.BestTime = Math.Min(best.BestTime, clear_data.BestTime);
+		for (int i = 0; i < best.TrophyList.Length; i++)
+		{
+			best.TrophyList[i] = Math.Max(best.TrophyList[i], clear_data.TrophyList[i]);
+		}
 	}
 
 	/// <summary>
@@ -284,19 +405,142 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 
 	#endregion
 
+	#region ITEM
+
+	/// <summary>
+	/// The cheat HUD's switch: while on, the shop neither checks nor takes coins.
+	/// </summary>
+	public bool IsUnlimitedMoney { get; set; }
+
+	/// <summary>
+	/// The items used by themselves in play; kept for this run only.
+	/// </summary>
+	private List<ShopItemListAsset.ItemIDEnum> autoEquippedItemList = new List<ShopItemListAsset.ItemIDEnum>();
+
+	/// <summary>
+	/// The owned count of each item, indexed by ItemIDEnum.
+	/// </summary>
+	private List<int> ownedItemList
+	{
+		get { return storage.Read<List<int>>(UserStatusSaveKeyEnum.USER_STATUS_OWNED_ITEM_LIST.ToString()); }
+	}
+
+	public int GetCurrentCoin()
+	{
+		return storage.Read<int>(UserStatusSaveKeyEnum.USER_STATUS_TOTAL_COIN.ToString());
+	}
+
+	public void AdjustUserCoin(int amount)
+	{
+		HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]Coin:{3} Amount:{4}", DateTime.UtcNow, GetType().Name, MethodBase.GetCurrentMethod().Name, GetCurrentCoin(), amount));
+		storage.Save(UserStatusSaveKeyEnum.USER_STATUS_TOTAL_COIN.ToString(), GetCurrentCoin() + amount);
+	}
+
+	public int GetOwnedItemList(ShopItemListAsset.ItemIDEnum item_id)
+	{
+		return ownedItemList.Count > (int)item_id ? ownedItemList[(int)item_id] : 0;
+	}
+
+	public int GetCurrentBom()
+	{
+		return GetOwnedItemList(ShopItemListAsset.ItemIDEnum.BOM);
+	}
+
+	public int GetCurrentPotion()
+	{
+		return GetOwnedItemList(ShopItemListAsset.ItemIDEnum.POTION);
+	}
+
+	public void AdjustUserItem(ShopItemListAsset.ItemIDEnum item_id, int amount)
+	{
+		HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]Item:{3} Amount:{4}", DateTime.UtcNow, GetType().Name, MethodBase.GetCurrentMethod().Name, item_id, amount));
+		while (ownedItemList.Count <= (int)item_id)
+		{
+			ownedItemList.Add(0);
+		}
+		ownedItemList[(int)item_id] += amount;
+	}
+
+	public bool IsAutoEquippedItem(ShopItemListAsset.ItemIDEnum item_id)
+	{
+		return autoEquippedItemList.Contains(item_id);
+	}
+
+	/// <summary>
+	/// Switches the item's auto use and returns the new state.
+	/// </summary>
+	public bool ToggleAutoEquippedItem(ShopItemListAsset.ItemIDEnum item_id)
+	{
+		if (!autoEquippedItemList.Remove(item_id))
+		{
+			autoEquippedItemList.Add(item_id);
+		}
+		return IsAutoEquippedItem(item_id);
+	}
+
+	#endregion
+
 	#region CHARACTER
 
 	/// <summary>
-	/// Each character's state in the character book.
+	/// The ids of the characters the player has, the starting hero first.
 	/// </summary>
-	public IEnumerable<KeyValuePair<int, int>> CharacterCollectionBookStatus
+	public List<int> UserCharacterList
+	{
+		get { return storage.Read<List<int>>(UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST.ToString()); }
+	}
+
+	public CharacterAssetManager.CharacterNameEnum GetMainCharacter()
+	{
+		return (CharacterAssetManager.CharacterNameEnum)storage.Read<int>(UserStatusSaveKeyEnum.USER_STATUS_MAIN_CHARACTER.ToString());
+	}
+
+	public void SetMainCharacter(CharacterAssetManager.CharacterNameEnum character_id)
+	{
+		storage.Save(UserStatusSaveKeyEnum.USER_STATUS_MAIN_CHARACTER.ToString(), (int)character_id);
+	}
+
+	/// <summary>
+	/// Adds the character once; true when it was new to the player.
+	/// </summary>
+	public bool AddCharacterList(CharacterAssetManager.CharacterNameEnum character_id)
+	{
+		if (UserCharacterList.Contains((int)character_id))
+		{
+			return false;
+		}
+		UserCharacterList.Add((int)character_id);
+		return true;
+	}
+
+	/// <summary>
+	/// Back to the starting hero alone, who becomes the main character again.
+	/// </summary>
+	public void ReInitUserCharacterList()
+	{
+		storage.Save(UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST.ToString(), new List<int> { (int)CharacterAssetManager.CharacterNameEnum.BIISUTO });
+		SetMainCharacter(CharacterAssetManager.CharacterNameEnum.BIISUTO);
+	}
+
+	/// <summary>
+	/// Each character's state in the character book, a CharacterCollectionScreenUIListItem.BookStatusEnum value; a character
+	/// with no entry is locked.
+	/// </summary>
+	public Dictionary<int, int> CharacterCollectionBookStatus
 	{
 		get { return storage.Read<Dictionary<int, int>>(UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST_BOOK_STATUS.ToString()); }
 	}
 
+	/// <summary>
+	/// Moves the character's book entry on to the status; an entry never goes back (an opened one stays opened).
+	/// </summary>
 	public void UpdateCharacterCollection(int character_id, int status)
 	{
-		storage.Read<Dictionary<int, int>>(UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST_BOOK_STATUS.ToString())[character_id] = status;
+		int current;
+		if (!CharacterCollectionBookStatus.TryGetValue(character_id, out current) || current < status)
+		{
+			CharacterCollectionBookStatus[character_id] = status;
+		}
 	}
 
 	#endregion

@@ -6,7 +6,8 @@ using UIHelpers;
 /// <summary>
 /// Keeps the open views, top last, and a queue of UI events per controller. Showing a view makes it
 /// visible and calls its UpdateUI on the next frame, after its Start; removing one hides it through
-/// its transition, destroys it, then calls back. The back key goes to the top view.
+/// its transition, deactivates it for the next show, then calls back. A popup shown with
+/// ShowPopUp closes on its own OnClose or OnOK. The back key goes to the top view.
 /// </summary>
 public class ViewManager : SingletonNode<ViewManager>
 {
@@ -37,6 +38,7 @@ public class ViewManager : SingletonNode<ViewManager>
 
 	private List<DRANETECController> viewList = new List<DRANETECController>();
 	private List<DRANETECController> updateList = new List<DRANETECController>();
+	private List<DRANETECController> popUpList = new List<DRANETECController>();
 	private Dictionary<DRANETECController, Queue<UIEventData>> eventQueueList = new Dictionary<DRANETECController, Queue<UIEventData>>();
 
 	/// <summary>
@@ -82,6 +84,11 @@ public class ViewManager : SingletonNode<ViewManager>
 		{
 			return;
 		}
+		if (popUpList.Contains(ctrl) && (event_data.EventName == "OnClose" || event_data.EventName == "OnOK"))
+		{
+			RemovePopUp(ctrl);
+			return;
+		}
 		if (!eventQueueList.ContainsKey(ctrl))
 		{
 			eventQueueList[ctrl] = new Queue<UIEventData>();
@@ -124,7 +131,11 @@ public class ViewManager : SingletonNode<ViewManager>
 	{
 		foreach (DRANETECController view in viewList.ToArray())
 		{
-			if (view != ctrl && view != popUpContainer)
+			if (view == popUpContainer)
+			{
+				ClosePopUpWithContainer();
+			}
+			else if (view != ctrl)
 			{
 				RemoveView(view);
 			}
@@ -143,11 +154,11 @@ public class ViewManager : SingletonNode<ViewManager>
 			return;
 		}
 		viewList.Remove(ctrl);
+		popUpList.Remove(ctrl);
 		eventQueueList.Remove(ctrl);
 
-		Action destroy_view = () => {
+		Action hide_view = () => {
 			ctrl.gameObject.SetActive(false);
-			Destroy(ctrl.gameObject);
 			if (complete_cb != null)
 			{
 				complete_cb();
@@ -156,17 +167,21 @@ public class ViewManager : SingletonNode<ViewManager>
 
 		if (ctrl.TransitionController != null && ctrl.TransitionController.TransitionList.Count > 0 && ctrl.gameObject.activeInHierarchy)
 		{
-			ctrl.TransitionController.Hide((int idx) => destroy_view());
+			ctrl.TransitionController.Hide((int idx) => hide_view());
 		}
 		else
 		{
-			destroy_view();
+			hide_view();
 		}
 	}
 
 	public void ShowPopUp(DRANETECController ctrl)
 	{
 		AppendView(ctrl);
+		if (ctrl != null && !popUpList.Contains(ctrl))
+		{
+			popUpList.Add(ctrl);
+		}
 	}
 
 	public void RemovePopUp(DRANETECController ctrl)
@@ -196,8 +211,7 @@ public class ViewManager : SingletonNode<ViewManager>
 	{
 		RemoveView(popUpContainer.ActivePopUp);
 		popUpContainer.ActivePopUp = null;
-		viewList.Remove(popUpContainer);
-		popUpContainer.TargetLayout.SetAlpha(0f);
+		RemoveView(popUpContainer);
 	}
 
 	/// <summary>

@@ -184,8 +184,8 @@ public static class GameServer
         if (message != null) return Ng(message);
         if (saveData == "") return Ng("save_data is required.");
         string code;
-        do code = RandomText("ABCDEFGHJKLMNPQRSTUVWXYZ23456789", 10); while (state.saves.ContainsKey(code));
-        string password = RandomText("0123456789", 6);
+        do code = RandomText("0123456789", 10); while (state.saves.ContainsKey(code));
+        string password = RandomText("ABCDEFGHJKLMNPQRSTUVWXYZ23456789", 8);
         state.saves[code] = new SavedData { password = password, user_id = userId, save_data = saveData, stored_at = DateTime.UtcNow.ToString("o") };
         Save();
         return Ok(new Dictionary<string, object> { ["code"] = code, ["password"] = password }, "code " + code + " (" + saveData.Length + " chars)");

@@ -57,10 +57,17 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => frameDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => frameUp.Contains(key);
 
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : KeyAxis(axisName);
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetButton(string buttonName) => frameButtons.Contains(buttonName);
-        public static bool GetButtonDown(string buttonName) => frameButtons.Contains(buttonName);
+        public static bool GetButton(string buttonName) => frameButtons.Contains(buttonName) || ButtonKeys(buttonName).Any(GetKey);
+        public static bool GetButtonDown(string buttonName) => frameButtons.Contains(buttonName) || ButtonKeys(buttonName).Any(GetKeyDown);
+
+        /// The default Input Manager's keys: Horizontal (left/right arrows, A/D), Vertical (down/up arrows, S/W), Jump (Space).
+        static float KeyAxis(string axisName) =>
+            axisName == "Horizontal" ? (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f)
+            : axisName == "Vertical" ? (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f)
+            : 0f;
+        static KeyCode[] ButtonKeys(string buttonName) => buttonName == "Jump" ? new[] { KeyCode.Space } : new KeyCode[0];
 
         internal static void SetKey(KeyCode key, bool held)
         {

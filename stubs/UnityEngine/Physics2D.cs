@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine (UnityEngine): 2D physics (box and circle colliders, overlap contacts with trigger / collision messages, Rigidbody2D motion) and the 3D Collider / BoxCollider.
+// Stand-in of the Unity engine (UnityEngine): 2D physics (box and circle colliders, overlap contacts with trigger / collision messages, Rigidbody2D motion, moving bodies stopped by solid colliders) and the 3D Collider / BoxCollider.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +45,7 @@ namespace UnityEngine
 
     public enum ForceMode2D { Force, Impulse }
 
-    /// Moves its object by velocity each physics step; gravity (Physics2D.gravity * gravityScale) unless kinematic. No collision response.
+    /// Moves its object by velocity each physics step; gravity (Physics2D.gravity * gravityScale) unless kinematic. Solid colliders of unmoved objects stop it; no other collision response.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -116,6 +116,9 @@ namespace UnityEngine
             foreach (var rb in Engine.components.OfType<Rigidbody2D>().Where(r => !r.destroyed && r.go.activeInHierarchy).ToList()) rb.Integrate(dt);
 
             var live = Live();
+            foreach (var a in live.Where(c => !c.isTrigger && c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic))
+                foreach (var b in live.Where(c => !c.isTrigger && c.go != a.go && (c.attachedRigidbody == null || c.attachedRigidbody.isKinematic)))
+                    if (!ignored[a.go.layer, b.go.layer] && Touching(a, b)) PushOut(a, b);
             var now = new List<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
@@ -131,6 +134,25 @@ namespace UnityEngine
             {
                 touching.Remove(p);
                 if (Object.Alive(p.Item1) && Object.Alive(p.Item2)) Contact(p.Item1, p.Item2, "Exit");
+            }
+        }
+
+        /// A moving body's solid collider leaves a solid one that is not moved by physics the shorter way out, and stops going into it.
+        static void PushOut(Collider2D a, Collider2D b)
+        {
+            Rigidbody2D rb = a.attachedRigidbody;
+            Vector2 d = a.WorldCenter - b.WorldCenter, depth = a.HalfSize + b.HalfSize - new Vector2(Math.Abs(d.x), Math.Abs(d.y));
+            if (depth.x < depth.y)
+            {
+                float side = d.x < 0f ? -1f : 1f;
+                rb.transform.position += new Vector3(side * depth.x, 0f, 0f);
+                if (rb.velocity.x * side < 0f) rb.velocity = new Vector2(0f, rb.velocity.y);
+            }
+            else
+            {
+                float side = d.y < 0f ? -1f : 1f;
+                rb.transform.position += new Vector3(0f, side * depth.y, 0f);
+                if (rb.velocity.y * side < 0f) rb.velocity = new Vector2(rb.velocity.x, 0f);
             }
         }
 
