@@ -17,6 +17,7 @@ namespace Player
             string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             string arg1 = words.Length > 1 ? words[1] : null;
             string arg2 = words.Length > 2 ? words[2] : null;
+            if (SampleScenes.Run(words[0], arg1, arg2)) return;
             switch (words[0])
             {
                 case "frames": Frames(int.Parse(arg1)); break;
@@ -61,6 +62,10 @@ namespace Player
                     object selected = typeof(DRANETECSelector).GetField("curSelectedLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(selector);
                     if (selected != null) Console.WriteLine("    selector " + selector.name + ": " + selected);
                 }
+                foreach (UI2DSprite sprite in view.GetComponentsInChildren<UI2DSprite>())
+                    if (sprite.sprite2D != null) Console.WriteLine("    sprite " + sprite.name + ": " + sprite.sprite2D.name);
+                foreach (CGAnimCharacterSwitcher character in view.GetComponentsInChildren<CGAnimCharacterSwitcher>())
+                    if (character.CurrentCharacter != CharacterAssetManager.CharacterNameEnum.NONE) Console.WriteLine("    character " + character.name + ": " + character.CurrentCharacter);
             }
             SoundManager sound = SingletonNode<SoundManager>.Instance;
             if (sound != null)
@@ -155,6 +160,7 @@ namespace Player
             ParameterInfo[] ps = m.GetParameters();
             object[] values = ps.Length == 0 ? new object[0]
                 : typeof(DRANETECController).IsAssignableFrom(ps[0].ParameterType) ? new object[] { view ?? c.GetComponent<DRANETECController>() }
+                : typeof(DRANETECListItem).IsAssignableFrom(ps[0].ParameterType) ? new object[] { (view != null ? view.gameObject : c.gameObject).GetComponentsInChildren(ps[0].ParameterType).Cast<DRANETECListItem>().FirstOrDefault(x => x.ListIndex == int.Parse(arg)) }
                 : new object[] { ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, arg) : Convert.ChangeType(arg, ps[0].ParameterType, CultureInfo.InvariantCulture) };
             object result = m.Invoke(c, values);
             if (m.ReturnType != typeof(void)) Console.WriteLine(result);

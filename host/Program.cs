@@ -15,7 +15,9 @@ namespace Player
         {
             Engine.DataPath = FindDataPath();
             Engine.Reset();
-            GameScene.Build();
+            if (args.Length == 2 && args[0] == "--font") { SampleScenes.FontTool(args[1]); return 0; }
+            if (args.Length == 2 && args[0] == "--scene") SampleScenes.Load(args[1]);
+            else GameScene.Build();
             Engine.Frame();
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

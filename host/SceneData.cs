@@ -126,7 +126,9 @@ namespace Player
                     }
                     else if (typeof(Component).IsAssignableFrom(f.FieldType))
                     {
-                        Component found = InParents(holder, f.FieldType) ?? existing.FirstOrDefault(c => c != null && f.FieldType.IsInstanceOfType(c));
+                        // A list item is a prefab of its own, as in the engine: its references stay inside it.
+                        Component item = InParents(holder, typeof(DRANETECListItem));
+                        Component found = InParents(holder, f.FieldType, item) ?? existing.FirstOrDefault(c => c != null && f.FieldType.IsInstanceOfType(c) && (item == null || c.transform.IsChildOf(item.transform)));
                         if (found == null)
                         {
                             GameObject go = NewChild(holder, f.Name);
@@ -149,9 +151,9 @@ namespace Player
             }
         }
 
-        static Component InParents(GameObject go, Type type)
+        static Component InParents(GameObject go, Type type, Component top = null)
         {
-            for (Transform t = go.transform; t != null; t = t.parent)
+            for (Transform t = go.transform; t != null; t = top != null && t == top.transform ? null : t.parent)
                 if (t.GetComponent(type) != null) return t.GetComponent(type);
             return null;
         }

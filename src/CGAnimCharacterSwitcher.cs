@@ -19,7 +19,7 @@ public class CGAnimCharacterSwitcher : MonoBehaviour
 	/// <summary>
 	/// The character whose animations were set last.
 	/// </summary>
-	public CharacterAssetManager.CharacterNameEnum CurrentCharacter { get; private set; }
+	public CharacterAssetManager.CharacterNameEnum CurrentCharacter { get; private set; } = CharacterAssetManager.CharacterNameEnum.NONE;
 
 	public Animator GetAnimator()
 	{

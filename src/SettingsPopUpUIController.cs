@@ -72,7 +72,7 @@ public class SettingsPopUpUIController : DRANETECController
 		bgmEnable = !bgmEnable;
 
 		// Mute takes the opposite of the enabled flag: enabled false means muted true.
-		SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.BGM, !bgmEnable);
+		SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.BGM, !bgmEnable, true);
 
 		SingletonNode<DataStorageManager>.Instance.Save(GameSettingsAsset.GameSettingsSaveKeyEnum.GAME_SETTINGS_SOUND_BGM_ENABLE.ToString(), bgmEnable);
 
@@ -90,7 +90,7 @@ public class SettingsPopUpUIController : DRANETECController
 
 		seEnable = !seEnable;
 
-		SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.SE, !seEnable);
+		SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.SE, !seEnable, true);
 
 		SingletonNode<DataStorageManager>.Instance.Save(GameSettingsAsset.GameSettingsSaveKeyEnum.GAME_SETTINGS_SOUND_SE_ENABLE.ToString(), seEnable);
 

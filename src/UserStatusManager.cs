@@ -317,6 +317,16 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 		return total;
 	}
 
+	/// <summary>
+	/// Gives the stage's coin reward.
+	/// </summary>
+	public void AddCoinReward(int area_id, int stage_id)
+	{
+		int coin = SingletonNode<GameRoot>.Instance.MasterStageSettings.GetMissionParameterData(area_id, stage_id).CoinReward;
+		HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]Area:{3} Stage:{4} Coin:{5}", DateTime.UtcNow, GetType().Name, MethodBase.GetCurrentMethod().Name, area_id, stage_id, coin));
+		AdjustUserCoin(coin);
+	}
+
 	#endregion
 
 	#region TROPHY

@@ -19,7 +19,8 @@ public sealed class GameRun : IDisposable
     readonly StringWriter output = new StringWriter();
     readonly TextWriter console = Console.Out;
 
-    public GameRun(string save_folder = null)
+    /// <summary>The game, or with a scene name that sample scene as the start option --scene builds it.</summary>
+    public GameRun(string save_folder = null, string scene = null)
     {
         if (save_folder != null) SaveFolder = save_folder;
         Directory.CreateDirectory(SaveFolder);
@@ -27,7 +28,8 @@ public sealed class GameRun : IDisposable
         Console.SetOut(output);
         Engine.DataPath = Program.FindDataPath();
         Engine.Reset();
-        GameScene.Build();
+        if (scene != null) SampleScenes.Load(scene);
+        else GameScene.Build();
         Engine.Frame();
     }
 

@@ -176,7 +176,7 @@ namespace UnityEngine
         }
 
         // ---------------- the player's controls ----------------
-        /// Destroys every object at once (no messages), clears input, physics pairs, time, timeScale, QuitRequested.
+        /// Destroys every object at once (no messages), clears input, physics pairs, time, timeScale, QuitRequested, the loaded level and its loader.
         public static void Reset()
         {
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
@@ -191,6 +191,8 @@ namespace UnityEngine
             Random.rng = new System.Random(0);
             levelToLoad = null;
             QuitRequested = false;
+            LevelName = "";
+            LevelLoader = null;
         }
 
         public static void SetTouches(params Touch[] touches) => Input.pendingTouches = touches ?? new Touch[0];

@@ -110,15 +110,12 @@ namespace UnityEngine
             return Math.Abs(ca.x - cb.x) <= ha.x + hb.x && Math.Abs(ca.y - cb.y) <= ha.y + hb.y;
         }
 
-        /// Moves the bodies, then sends Enter / Stay / Exit messages for the pairs that start, keep or stop overlapping.
+        /// Moves the bodies, pushes them out of the solid colliders they touch, then sends Enter / Stay / Exit messages for the pairs that start, keep or stop overlapping.
         internal static void Step(float dt)
         {
             foreach (var rb in Engine.components.OfType<Rigidbody2D>().Where(r => !r.destroyed && r.go.activeInHierarchy).ToList()) rb.Integrate(dt);
 
             var live = Live();
-            foreach (var a in live.Where(c => !c.isTrigger && c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic))
-                foreach (var b in live.Where(c => !c.isTrigger && c.go != a.go && (c.attachedRigidbody == null || c.attachedRigidbody.isKinematic)))
-                    if (!ignored[a.go.layer, b.go.layer] && Touching(a, b)) PushOut(a, b);
             var now = new List<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < live.Count; i++)
                 for (int j = i + 1; j < live.Count; j++)
@@ -126,6 +123,9 @@ namespace UnityEngine
                     Collider2D a = live[i], b = live[j];
                     if (a.go != b.go && !ignored[a.go.layer, b.go.layer] && Touching(a, b)) now.Add(Tuple.Create(a, b));
                 }
+            foreach (var p in now)
+                if (!p.Item1.isTrigger && !p.Item2.isTrigger && Moving(p.Item1) != Moving(p.Item2))
+                    if (Moving(p.Item1)) PushOut(p.Item1, p.Item2); else PushOut(p.Item2, p.Item1);
             var nowSet = new HashSet<Tuple<Collider2D, Collider2D>>(now);
             var ended = touching.Where(p => !nowSet.Contains(p)).ToList();
             foreach (var p in now)
@@ -136,6 +136,8 @@ namespace UnityEngine
                 if (Object.Alive(p.Item1) && Object.Alive(p.Item2)) Contact(p.Item1, p.Item2, "Exit");
             }
         }
+
+        static bool Moving(Collider2D c) => c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic;
 
         /// A moving body's solid collider leaves a solid one that is not moved by physics the shorter way out, and stops going into it.
         static void PushOut(Collider2D a, Collider2D b)
