@@ -70,7 +70,9 @@ namespace Player
             SoundManager sound = SingletonNode<SoundManager>.Instance;
             if (sound != null)
             {
-                var bgm = sound.GetComponents<AudioSource>().Where(a => a.isPlaying && a.loop && a.clip != null).Select(a => a.clip.name + (a.mute ? " (muted)" : "") + " vol=" + a.volume.ToString("0.##", CultureInfo.InvariantCulture));
+                var slots = (List<SoundManager.ManagerSoundData>)typeof(SoundManager).GetField("audioSourceList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sound);
+                var bgm = slots.Where(s => s.AudioType == SoundClipData.ClipType.BGM && s.Source.isPlaying && s.Source.clip != null)
+                    .Select(s => s.Source.clip.name + (s.Source.mute ? " (muted)" : "") + " vol=" + s.Source.volume.ToString("0.##", CultureInfo.InvariantCulture));
                 Console.WriteLine("bgm: " + string.Join(", ", bgm));
             }
         }
@@ -116,7 +118,7 @@ namespace Player
             }
             else
             {
-                DRANETECListItem item = receiver.GetComponentsInChildren<DRANETECListItem>().FirstOrDefault(x => x.ListIndex == index);
+                DRANETECListItem item = receiver.GetComponentsInChildren<DRANETECListItem>().ElementAtOrDefault(index);
                 if (item == null)
                 {
                     Console.WriteLine("no list item " + index);

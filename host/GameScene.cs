@@ -82,6 +82,7 @@ namespace Player
             shared[typeof(GameRoot)] = game_root.AddComponent<GameRoot>();
 
             SceneData.FillReferences(scene, Shared);
+            StageLevel.Build(scene, Shared);
             scene.SetActive(true);
         }
 
@@ -111,13 +112,13 @@ namespace Player
             JsonElement prefabs = SceneData.ReadJson("Prefabs.json");
             if (prefabs.TryGetProperty(name, out JsonElement values))
             {
-                // Each key is a component type, or "object/type" for the one on that object of the prefab.
+                // Each key is a component type, or "object/type" ("object/child/type") for the one on that object of the prefab.
                 SceneData.PrefabRoot = go;
                 foreach (JsonProperty component in values.EnumerateObject())
                 {
                     string[] path = component.Name.Split('/');
-                    Type t = GameType(path.Last()) ?? typeof(UIWidget).Assembly.GetType(path.Last());
-                    Component c = path.Length > 1 ? SceneData.NamedComponent(path[0], t) : go.GetComponentsInChildren(t, true).FirstOrDefault() ?? SceneData.AddComponent(go, t);
+                    Type t = GameType(path.Last()) ?? typeof(UIWidget).Assembly.GetType(path.Last()) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + path.Last());
+                    Component c = path.Length > 1 ? SceneData.NamedComponent(string.Join("/", path.Take(path.Length - 1)), t) : go.GetComponentsInChildren(t, true).FirstOrDefault() ?? SceneData.AddComponent(go, t);
                     SceneData.Fill(c, component.Value);
                 }
                 SceneData.FillReferences(go, Shared);

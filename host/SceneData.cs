@@ -158,7 +158,7 @@ namespace Player
             return null;
         }
 
-        /// <summary>The component of that type on the prefab's object of that name ("name:Type" for a subclass), added where missing.</summary>
+        /// <summary>The component of that type on the prefab's object of that name ("name:Type" for a subclass, "name/child" for its child), added where missing.</summary>
         public static Component NamedComponent(string name, Type type)
         {
             // "object:Type" names a subclass of the field's type.
@@ -168,8 +168,12 @@ namespace Player
                 name = typed[0];
                 type = typeof(GameRoot).Assembly.GetType(typed[1]);
             }
-            Transform t = PrefabRoot.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
-            GameObject go = t != null ? t.gameObject : NewChild(PrefabRoot, name);
+            // "object/child" names a child of that object, added where missing.
+            string[] path = name.Split('/');
+            Transform t = PrefabRoot.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == path[0]);
+            GameObject go = t != null ? t.gameObject : NewChild(PrefabRoot, path[0]);
+            foreach (string child in path.Skip(1))
+                go = go.transform.Find(child) != null ? go.transform.Find(child).gameObject : NewChild(go, child);
             return go.GetComponent(type) ?? AddComponent(go, type);
         }
 

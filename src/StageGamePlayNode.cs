@@ -57,7 +57,7 @@ public class StageGamePlayNode : StateNode
 
     /// <summary>
     /// Finishes starting the game. On a normal start it plays the countdown and then starts the
-    /// BGM; on a retry it skips both and unpauses straight away.
+    /// BGM; on a retry it skips the countdown, starts the BGM and unpauses straight away.
     /// </summary>
     IEnumerator startGameLateProcess()
     {
@@ -73,19 +73,19 @@ public class StageGamePlayNode : StateNode
         // only true on the first start after a try-again.
         bool is_user_retrying = SingletonNode<DataStorageManager>.Instance.Read<bool>(UserStatusManager.UserStatusSaveKeyEnum.USER_STATUS_IS_RETRYING_CURENT_STAGE.ToString());
 
+        // The BGM index follows the area: for example, area 2 gives index 9. On stages 2
+        // and 5 the index is 8 in every area except area 8.
+        int sound_index = 7 + (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID);
+        if ((SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 2) || (SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 5))
+        {
+            if (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID != 8)
+                sound_index = 8;                                            
+        }
+
         if (!is_user_retrying)
         {
             (cur_data.ControllerObject as GamePlayHudUIUIController).PlayCountDownAnimation(4, 4, () =>
             {                
-                // The BGM index follows the area: for example, area 2 gives index 9. On stages 2
-                // and 5 the index is 8 in every area except area 8.
-                int sound_index = 7 + (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID);
-                if ((SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 2) || (SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 5))
-                {
-                    if (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID != 8)
-                        sound_index = 8;                                            
-                }
-
                 SingletonNode<SoundManager>.Instance.PlayUIClip("StageSelect_BGM", (SoundManager.UISoundClipEnum)sound_index, 0, true, 1f, 1f, SoundClipData.ClipType.BGM);
 
                 cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
@@ -101,6 +101,7 @@ public class StageGamePlayNode : StateNode
             // The flag is cleared as soon as it is consumed, so the next normal start plays the
             // countdown again.
             SingletonNode<DataStorageManager>.Instance.Save(UserStatusManager.UserStatusSaveKeyEnum.USER_STATUS_IS_RETRYING_CURENT_STAGE.ToString(), false);
+            SingletonNode<SoundManager>.Instance.PlayUIClip("StageSelect_BGM", (SoundManager.UISoundClipEnum)sound_index, 0, true, 1f, 1f, SoundClipData.ClipType.BGM);
 
             cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
             (cur_data.ControllerObject as GamePlayHudUIUIController).UpdatePauseButtonEnable(true);
@@ -329,6 +330,8 @@ public class StageGamePlayNode : StateNode
                             // The retry flag is saved before GamePlay is triggered, so the next
                             // startGameLateProcess skips the countdown.
                             SingletonNode<DataStorageManager>.Instance.Save(UserStatusManager.UserStatusSaveKeyEnum.USER_STATUS_IS_RETRYING_CURENT_STAGE.ToString(), true);
+                            SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID = SingletonNode<GamePlayManager>.Instance.OldSelectedAreaID;
+                            SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID = SingletonNode<GamePlayManager>.Instance.OldSelectedStageID;
                             TriggerAction.Invoke("GamePlay");
                         });
                         break;

@@ -42,18 +42,26 @@ namespace UIHelpers
 			get { return controllerObject != null ? controllerObject.TransitionController : null; }
 		}
 
+		/// <summary>
+		/// A removed view is kept, inactive, and counts as not loaded until it is loaded again.
+		/// </summary>
 		public bool IsLoaded
 		{
-			get { return controllerObject != null; }
+			get { return controllerObject != null && controllerObject.gameObject.activeSelf; }
 		}
 
 		/// <summary>
-		/// Loads a copy of the prefab under the layer, unless a copy is still loaded.
+		/// Loads a copy of the prefab under the layer, or wakes the kept copy, unless it is loaded.
 		/// </summary>
 		public void LoadPrefabs(GameObject layer)
 		{
 			if (IsLoaded)
 			{
+				return;
+			}
+			if (controllerObject != null)
+			{
+				controllerObject.gameObject.SetActive(true);
 				return;
 			}
 			GameObject ui_object = (GameObject)UnityEngine.Object.Instantiate(UIPrefabs);

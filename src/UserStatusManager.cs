@@ -533,8 +533,8 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 	}
 
 	/// <summary>
-	/// Each character's state in the character book, a CharacterCollectionScreenUIListItem.BookStatusEnum value; a character
-	/// with no entry is locked.
+	/// Each character's state in the character book, as a BookStatusEnum value; a character with
+	/// no entry is locked.
 	/// </summary>
 	public Dictionary<int, int> CharacterCollectionBookStatus
 	{
@@ -542,7 +542,8 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 	}
 
 	/// <summary>
-	/// Moves the character's book entry on to the status; an entry never goes back (an opened one stays opened).
+	/// Moves the character's book entry on to the status; it never goes back, so an opened entry
+	/// stays opened.
 	/// </summary>
 	public void UpdateCharacterCollection(int character_id, int status)
 	{

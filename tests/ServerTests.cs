@@ -67,4 +67,41 @@ public class ServerTests
             }
         }
     }
+    [Fact]
+    public void AnnouncementsComeFiveAPageAndOpenOneAtATime()
+    {
+        using (new GameServerProcess())
+        using (var game = new GameRun())
+        {
+            game.Do("frames 300\nclick AgreeButton\nframes 30\ncall HudMainGroupUIEvent.MenuButtonClick\nclick AnnounceBtn");
+            string shown = game.Do("frames 2\nshow");
+            Assert.Equal(5, Regex.Matches(shown, "TitleLabel: Announcement").Count);
+            Assert.Contains("TitleLabel: Announcement 7", shown);
+            shown = game.Do("click NextPageButton\nframes 2\nshow");
+            Assert.Equal(2, Regex.Matches(shown, "TitleLabel: Announcement").Count);
+            Assert.False(SingletonNode<UserStatusManager>.Instance.IsNoNewAnnounce());
+            shown = game.Do("click DetailButton 1\nframes 2\nshow");
+            Assert.Contains("state=ITEM_STATE", shown);
+            Assert.Contains("detailLabel: Placeholder text of announcement 1 ", shown);
+            Assert.Contains("state=LIST_STATE", game.Do("back\nframes 2\nshow"));
+            Assert.Contains("MenuPopUpUIController [", game.Do("back\nframes 2\nshow"));
+        }
+    }
+
+    [Fact]
+    public void TheHudMenuLinksCarryTheUserIdAndBackClosesIt()
+    {
+        using (new GameServerProcess())
+        using (var game = new GameRun())
+        {
+            game.Do("frames 300\nclick AgreeButton\nframes 30");
+            Assert.Contains("SNSTools: PostTwitter", game.Do("call HudMainGroupUIEvent.TweetMessage"));
+            game.Do("call HudMainGroupUIEvent.MenuButtonClick\nclick InquiryBtn\nframes 2");
+            string user_id = SingletonNode<UserStatusManager>.Instance.GetUserID();
+            Assert.Contains("entry_id=" + user_id + "&", game.Do("click OKBtn\nframes 2"));
+            game.Do("back\nframes 2");
+            Assert.Contains("OpenURL: http://google.co.jp", game.Do("call MenuPopUpUIEvent.GameCenterButtonClick\nframes 2"));
+            Assert.DoesNotContain("MenuPopUpUIController [", game.Do("back\nframes 2\nshow"));
+        }
+    }
 }

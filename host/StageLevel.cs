@@ -1,0 +1,219 @@
+// The stage prefabs of GamePlayManager's area and stage list, built in code: one blank placeholder
+// level (the grid, the leader, as many ally spawn points as the stage's settings give, the enemy
+// and item spawners, the camera), and the scene's gameplay objects the levels use (the pool with
+// the ally, enemy, item and effect prefabs, the item spawner, the footsteps sound).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Player
+{
+    public static class StageLevel
+    {
+        /// <summary>The allies in the spawner's slot order: BEN, RUUKU and TEENA, then the stage rewards by their reward index (area*6+stage)/2+3.</summary>
+        static readonly CharacterAssetManager.CharacterNameEnum[] Allies =
+        {
+            CharacterAssetManager.CharacterNameEnum.BEN, CharacterAssetManager.CharacterNameEnum.RUUKU, CharacterAssetManager.CharacterNameEnum.TEENA,
+            CharacterAssetManager.CharacterNameEnum.RIZA, CharacterAssetManager.CharacterNameEnum.MINA, CharacterAssetManager.CharacterNameEnum.CHUGI,
+            CharacterAssetManager.CharacterNameEnum.ZOORU, CharacterAssetManager.CharacterNameEnum.KUMI, CharacterAssetManager.CharacterNameEnum.MAMU,
+            CharacterAssetManager.CharacterNameEnum.MINTO, CharacterAssetManager.CharacterNameEnum.MOTA, CharacterAssetManager.CharacterNameEnum.KONGU,
+            CharacterAssetManager.CharacterNameEnum.REN, CharacterAssetManager.CharacterNameEnum.SAIRESU, CharacterAssetManager.CharacterNameEnum.MAAKU,
+            CharacterAssetManager.CharacterNameEnum.REIRA, CharacterAssetManager.CharacterNameEnum.NIINA, CharacterAssetManager.CharacterNameEnum.SARA,
+            CharacterAssetManager.CharacterNameEnum.ZEN, CharacterAssetManager.CharacterNameEnum.KEN, CharacterAssetManager.CharacterNameEnum.ZAKKU,
+            CharacterAssetManager.CharacterNameEnum.GAASU, CharacterAssetManager.CharacterNameEnum.JYEEN, CharacterAssetManager.CharacterNameEnum.AI,
+            CharacterAssetManager.CharacterNameEnum.JIINA, CharacterAssetManager.CharacterNameEnum.AASAA, CharacterAssetManager.CharacterNameEnum.BONII,
+            CharacterAssetManager.CharacterNameEnum.RUISU, CharacterAssetManager.CharacterNameEnum.EMII, CharacterAssetManager.CharacterNameEnum.BUSA,
+            CharacterAssetManager.CharacterNameEnum.MEISA,
+        };
+
+        /// <summary>The leader starts at the bottom of column 10 heading up; the ally spawn points take turns at the top and the bottom of that column.</summary>
+        public static readonly Vector2 LeaderStart = new Vector2(10, -16), TopSpawn = new Vector2(10, -5), BottomSpawn = new Vector2(10, -15);
+
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static void Build(GameObject scene, Func<Type, UnityEngine.Object> shared)
+        {
+            GameObject templates = Child(scene, "StagePrefabs");
+            templates.SetActive(false);
+
+            GameObject effect = Child(templates, "effect");
+            effect.AddComponent<Animator>();
+            var allies = new List<GameObject>();
+            foreach (CharacterAssetManager.CharacterNameEnum name in Allies) allies.Add(Ally(templates, name));
+            GameObject bomb = Item<BombScript>(templates, "bomb");
+            GameObject potion = Item<PotionScript>(templates, "potion");
+            GameObject enemy = Enemy(templates, effect);
+
+            GameObject pool_object = Child(scene, "PoolingManager");
+            PoolingManagerScript pool = pool_object.AddComponent<PoolingManagerScript>();
+            pool.followerPrefabs = allies.ToArray();
+            pool.enemyPrefabs = new[] { enemy };
+            pool.effectPrefabs = new[] { effect };
+            pool.itemPrefabs = new[] { bomb, potion };
+
+            ItemSpawnerScript item_spawner = Child(scene, "ItemSpawner").AddComponent<ItemSpawnerScript>();
+            item_spawner.spawnableItems = new[] { bomb, potion };
+            item_spawner.minTimeUntilNextSpawn = 10f;
+            item_spawner.maxTimeUntilNextSpawn = 15f;
+            item_spawner.enabled = false;
+
+            GameObject footsteps = Child(scene, "GamePlaySound");
+            footsteps.AddComponent<AudioSource>().loop = true;
+            footsteps.AddComponent<GamePlaySoundData>();
+
+            GamePlayManager manager = (GamePlayManager)shared(typeof(GamePlayManager));
+            manager.CurrentActiveGamePlay = null;
+            StageSettingsAsset settings = (StageSettingsAsset)shared(typeof(StageSettingsAsset));
+            var areas = (List<GamePlayManager.AreaData>)typeof(GamePlayManager).GetField("AreaList", Fields).GetValue(manager);
+            for (int area = 0; area < areas.Count; area++)
+            {
+                areas[area].StageList = new List<GamePlay>();
+                for (int stage = 0; settings.GetMissionParameterData(area, stage) != null; stage++)
+                    areas[area].StageList.Add(Level(templates, string.Format("Stage{0}-{1}", area + 1, stage + 1), settings.GetMissionParameterData(area, stage).NumberOfAllies, allies, effect, enemy));
+            }
+        }
+
+        static GamePlay Level(GameObject templates, string name, int number_of_allies, List<GameObject> allies, GameObject effect, GameObject enemy)
+        {
+            GameObject level = Child(templates, name);
+            GamePlay game_play = level.AddComponent<GamePlay>();
+
+            GameObject manager_object = Child(level, "GameManager");
+            GameManagerScript manager = manager_object.AddComponent<GameManagerScript>();
+            manager.gridSizeX = 19;
+            manager.gridSizeY = 18;
+            EnemySpawnerScript enemy_spawner = manager_object.AddComponent<EnemySpawnerScript>();
+            enemy_spawner.maxNumberOfEnemies = 2;
+            enemy_spawner.spawnerStartTime = 8f;
+            enemy_spawner.minTimeUntilNextSpawn = 6f;
+            enemy_spawner.maxTimeUntilNextSpawn = 10f;
+            enemy_spawner.isSpawning = true;
+            enemy_spawner.spawnEffect = effect.transform;
+            Type info_type = typeof(EnemySpawnerScript).GetNestedType("EnemySpawnInfo", BindingFlags.NonPublic);
+            object info = Activator.CreateInstance(info_type);
+            info_type.GetField("enemyPrefab").SetValue(info, enemy);
+            info_type.GetField("spawnProbability").SetValue(info, 1f);
+            Array infos = Array.CreateInstance(info_type, 1);
+            infos.SetValue(info, 0);
+            typeof(EnemySpawnerScript).GetField("stageEnemies", Fields).SetValue(enemy_spawner, infos);
+
+            GameObject spawn_points = Child(level, "SpawnPoints");
+            var points = new Transform[number_of_allies];
+            for (int i = 0; i < number_of_allies; i++)
+            {
+                points[i] = Child(spawn_points, "SpawnPoint" + (i + 1)).transform;
+                points[i].position = i % 2 == 0 ? TopSpawn : BottomSpawn;
+            }
+
+            GameObject leader_object = Body(level, "Leader", "Leader", LeaderStart);
+            SpriteRenderer force_field = Child(leader_object, "force_field").AddComponent<SpriteRenderer>();
+            BombScript auto_bomb = Child(leader_object, "auto_bomb").AddComponent<BombScript>();
+            ItemParts(auto_bomb);
+            auto_bomb.gameObject.SetActive(false);
+            PotionScript auto_potion = Child(leader_object, "auto_potion").AddComponent<PotionScript>();
+            ItemParts(auto_potion);
+            auto_potion.gameObject.SetActive(false);
+            CGAnimCharacterSwitcher switcher = leader_object.AddComponent<CGAnimCharacterSwitcher>();
+            LeaderScript leader = leader_object.AddComponent<LeaderScript>();
+            leader.movementSpeed = 3f;
+            leader.forceFieldSprite = force_field;
+            Set(leader, "effect", effect.transform);
+            Set(leader, "cgAnimCharacterSwitcher", switcher);
+            Set(leader, "automaticBombScript", auto_bomb);
+            Set(leader, "automaticPotionScript", auto_potion);
+            Set(leader, "bombSpawnProbability", 0.5f);
+            Set(leader, "potionSpawnProbability", 0.5f);
+            AllySpawnerScript ally_spawner = leader_object.AddComponent<AllySpawnerScript>();
+            ally_spawner.rootForSpawnedAllies = level.transform;
+            ally_spawner.spawnPositions = points;
+            ally_spawner.generalAllies = allies.ToArray();
+            ally_spawner.spawnEffect = effect;
+            ally_spawner.timeUntilAllySpawns = 1f;
+
+            GameObject camera_object = Child(level, "MainCamera");
+            camera_object.tag = "MainCamera";
+            camera_object.transform.position = new Vector3(LeaderStart.x, LeaderStart.y, -10f);
+            camera_object.AddComponent<Camera>();
+            CameraFollowScript follow = camera_object.AddComponent<CameraFollowScript>();
+            follow.target = leader_object.transform;
+            follow.arrowPrefab = Child(templates, "arrow");
+            follow.partyNotifcationBarPrefab = Child(templates, "party_notification_bar");
+            Child(follow.partyNotifcationBarPrefab, "name").AddComponent<SpriteRenderer>();
+            follow.missionClearObject = Child(camera_object, "mission_clear").transform;
+            follow.missionClearObject.gameObject.SetActive(false);
+            follow.gameOverObject = Child(camera_object, "game_over").transform;
+            follow.gameOverObject.gameObject.SetActive(false);
+            return game_play;
+        }
+
+        static GameObject Ally(GameObject templates, CharacterAssetManager.CharacterNameEnum name)
+        {
+            GameObject ally = Body(templates, name.ToString(), "Ally", Vector2.zero);
+            GameObject icon = Child(ally, "captured_ally_icon");
+            icon.AddComponent<Animator>();
+            icon.AddComponent<SpriteRenderer>();
+            FollowerScript follower = ally.AddComponent<FollowerScript>();
+            follower.forceFieldSprite = Child(ally, "force_field").AddComponent<SpriteRenderer>();
+            ally.AddComponent<CharacterIDScript>().CharacterID = name;
+            return ally;
+        }
+
+        static GameObject Enemy(GameObject templates, GameObject effect)
+        {
+            GameObject enemy = Body(templates, "slime", "Enemy", Vector2.zero);
+            EnemyScript script = enemy.AddComponent<EnemyScript>();
+            script.movementSpeed = 3f;
+            script.movementPattern = EnemyScript.MovementPattern.Random;
+            Set(script, "effect", effect.transform);
+            return enemy;
+        }
+
+        static GameObject Item<T>(GameObject templates, string name) where T : ItemScript
+        {
+            GameObject item = Body(templates, name, "Untagged", Vector2.zero);
+            ItemParts(item.AddComponent<T>());
+            return item;
+        }
+
+        /// <summary>An item's animator, its minimap icon and its sprite.</summary>
+        static void ItemParts(ItemScript item)
+        {
+            item.animator = item.GetComponent<Animator>() ?? item.gameObject.AddComponent<Animator>();
+            item.minimapIcon = Child(item.gameObject, "minimap_icon");
+            item.childSprites = new[] { item.GetComponent<SpriteRenderer>() ?? item.gameObject.AddComponent<SpriteRenderer>() };
+            if (item.GetComponent<Collider2D>() == null) item.gameObject.AddComponent<BoxCollider2D>().enabled = false;
+        }
+
+        /// <summary>A grid body: sprite, animator and a half-cell trigger collider.</summary>
+        static GameObject Body(GameObject parent, string name, string tag, Vector2 position)
+        {
+            GameObject go = Child(parent, name);
+            go.tag = tag;
+            go.transform.position = position;
+            go.AddComponent<SpriteRenderer>();
+            go.AddComponent<Animator>();
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(0.5f, 0.5f);
+            return go;
+        }
+
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+    }
+}
