@@ -1,5 +1,5 @@
 // The stage prefabs of GamePlayManager's area and stage list, built in code: one blank placeholder
-// level (the grid, the leader, as many ally spawn points as the stage's settings give, the enemy
+// level (the grid with its walls, the leader, as many ally spawn points as the stage's settings give, the enemy
 // and item spawners, the camera), and the scene's gameplay objects the levels use (the pool with
 // the ally, enemy, item and effect prefabs, the item spawner, the footsteps sound).
 using System;
@@ -98,6 +98,13 @@ namespace Player
             infos.SetValue(info, 0);
             typeof(EnemySpawnerScript).GetField("stageEnemies", Fields).SetValue(enemy_spawner, infos);
 
+            // The walls around the grid's 19 x 18 cells (x 1..19, y -1..-18), on the arena layer.
+            GameObject walls = Child(level, "Walls");
+            Wall(walls, new Vector2(10, 0), new Vector2(21, 1));
+            Wall(walls, new Vector2(10, -19), new Vector2(21, 1));
+            Wall(walls, new Vector2(0, -9.5f), new Vector2(1, 20));
+            Wall(walls, new Vector2(20, -9.5f), new Vector2(1, 20));
+
             GameObject spawn_points = Child(level, "SpawnPoints");
             var points = new Transform[number_of_allies];
             for (int i = 0; i < number_of_allies; i++)
@@ -145,6 +152,17 @@ namespace Player
             follow.gameOverObject = Child(camera_object, "game_over").transform;
             follow.gameOverObject.gameObject.SetActive(false);
             return game_play;
+        }
+
+        static void Wall(GameObject walls, Vector2 center, Vector2 size)
+        {
+            GameObject wall = Child(walls, "Wall");
+            wall.tag = "Obstacle";
+            wall.layer = 10;
+            wall.transform.position = center;
+            BoxCollider2D box = wall.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = size;
         }
 
         static GameObject Ally(GameObject templates, CharacterAssetManager.CharacterNameEnum name)
@@ -213,6 +231,7 @@ namespace Player
         {
             GameObject go = new GameObject(name);
             go.transform.parent = parent.transform;
+            go.transform.localPosition = Vector3.zero;
             return go;
         }
     }

@@ -44,8 +44,13 @@ public class StageScreenUIEvent : DRANETECEventReceiver
 		pushEvent("OnGameRetire");
 	}
 
+	/// <summary>
+	/// Leaves for My Page; the map's music stops.
+	/// </summary>
 	public void ToMyPageButtonClick()
 	{
+		SingletonNode<SoundManager>.Instance.StopUIClip("AreaSelect_BGM", 0.2f);
+		SingletonNode<SoundManager>.Instance.StopUIClip("StageSelect_BGM", 0.2f);
 		pushEvent("OnToMyPageClicked");
 	}
 
@@ -77,6 +82,17 @@ public class StageScreenUIEvent : DRANETECEventReceiver
 		stageScreen.DirectZoomIn(area);
 	}
 
+	/// <summary>
+	/// Switches an item's auto use; an item none of is owned takes no tap.
+	/// </summary>
+	private void toggleAutoItem(ShopItemListAsset.ItemIDEnum item_id)
+	{
+		if (SingletonNode<UserStatusManager>.Instance.GetOwnedItemList(item_id) > 0)
+		{
+			stageScreen.ToggleAutoItem(item_id);
+		}
+	}
+
 	public override void ReceivedEvent(string key, object data, params object[] args)
 	{
 		paramData.Clear();
@@ -84,9 +100,6 @@ public class StageScreenUIEvent : DRANETECEventReceiver
 		{
 			case "Swipe":
 				stageScreen.Swipe((Dictionary<string, object>)data);
-				break;
-			case "Panning":
-				stageScreen.Panning((Dictionary<string, object>)data);
 				break;
 			case "ButtonClick":
 				DRANETECLayoutBase btn = data as DRANETECLayoutBase;
@@ -127,10 +140,10 @@ public class StageScreenUIEvent : DRANETECEventReceiver
 						stageScreen.SelectPrevMainCharacter();
 						break;
 					case "BomButton":
-						stageScreen.ToggleAutoItem(ShopItemListAsset.ItemIDEnum.BOM);
+						toggleAutoItem(ShopItemListAsset.ItemIDEnum.BOM);
 						break;
 					case "PotionButton":
-						stageScreen.ToggleAutoItem(ShopItemListAsset.ItemIDEnum.POTION);
+						toggleAutoItem(ShopItemListAsset.ItemIDEnum.POTION);
 						break;
 					case "TrophyButton":
 						paramData["area"] = SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID;

@@ -43,7 +43,7 @@ namespace UIHelpers
 		}
 
 		/// <summary>
-		/// A removed view is kept, inactive, and counts as not loaded until it is loaded again.
+		/// A removed view is left inactive and counts as not loaded.
 		/// </summary>
 		public bool IsLoaded
 		{
@@ -51,7 +51,8 @@ namespace UIHelpers
 		}
 
 		/// <summary>
-		/// Loads a copy of the prefab under the layer, or wakes the kept copy, unless it is loaded.
+		/// Loads a fresh copy of the prefab under the layer, in place of a removed one, unless a copy
+		/// is loaded.
 		/// </summary>
 		public void LoadPrefabs(GameObject layer)
 		{
@@ -61,8 +62,7 @@ namespace UIHelpers
 			}
 			if (controllerObject != null)
 			{
-				controllerObject.gameObject.SetActive(true);
-				return;
+				UnityEngine.Object.Destroy(controllerObject.gameObject);
 			}
 			GameObject ui_object = (GameObject)UnityEngine.Object.Instantiate(UIPrefabs);
 			ui_object.name = UIPrefabs.name;

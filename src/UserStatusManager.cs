@@ -511,7 +511,7 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 	}
 
 	/// <summary>
-	/// Adds the character once; true when it was new to the player.
+	/// Adds the character once, as a new entry of the character book; true when it was new to the player.
 	/// </summary>
 	public bool AddCharacterList(CharacterAssetManager.CharacterNameEnum character_id)
 	{
@@ -520,6 +520,7 @@ public class UserStatusManager : SingletonNode<UserStatusManager>
 			return false;
 		}
 		UserCharacterList.Add((int)character_id);
+		UpdateCharacterCollection((int)character_id, (int)CharacterCollectionScreenUIListItem.BookStatusEnum.NEW);
 		return true;
 	}
 

@@ -8,8 +8,6 @@ public static class GPGManager
 	public static event Action userSignedOutEvent;
 
 	internal static void RaiseAuthenticationSucceeded(string playerId) { var e = authenticationSucceededEvent; if (e != null) e(playerId); }
-	internal static void RaiseAuthenticationFailed(string error) { var e = authenticationFailedEvent; if (e != null) e(error); }
-	internal static void RaiseUserSignedOut() { var e = userSignedOutEvent; if (e != null) e(); }
 }
 
 public static class PlayGameServices
@@ -26,24 +24,12 @@ public static class PlayGameServices
 		GPGManager.RaiseAuthenticationSucceeded(LocalPlayerId);
 	}
 
-	public static void signOut()
-	{
-		signedIn = false;
-		Console.WriteLine("PlayGameServices: signOut");
-		GPGManager.RaiseUserSignedOut();
-	}
-
 	public static void showAchievements() { Console.WriteLine("PlayGameServices: showAchievements"); }
 	public static void showLeaderboards() { Console.WriteLine("PlayGameServices: showLeaderboards"); }
 
 	public static void unlockAchievement(string achievementId, bool showsCompletionNotification = true)
 	{
 		Console.WriteLine("PlayGameServices: unlockAchievement " + achievementId);
-	}
-
-	public static void incrementAchievement(string achievementId, int numSteps)
-	{
-		Console.WriteLine("PlayGameServices: incrementAchievement " + achievementId + " " + numSteps);
 	}
 
 	public static void submitScore(string leaderboardId, long score)

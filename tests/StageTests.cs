@@ -1,0 +1,284 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Jobs 13 to 15: the stage map, character selection, a stage played to its clear or its game over.</summary>
+public class StageTests
+{
+    /// <summary>Past the splash, then the game's main state opens the stage screen.</summary>
+    static GameRun OpenStageMap(string save_folder = null)
+    {
+        var game = new GameRun(save_folder);
+        game.Do("frames 600");
+        SingletonNode<GameRoot>.Instance.SendInterStateMessage<GameMainState>("GoToStage");
+        game.Do("frames 30");
+        return game;
+    }
+
+    static UserStatusManager Status
+    {
+        get { return SingletonNode<UserStatusManager>.Instance; }
+    }
+
+    static int Remaining
+    {
+        get { return Object.FindObjectOfType<AllySpawnerScript>().numberOfAlliesRemaining; }
+    }
+
+    /// <summary>From the map: the first stage, its start, the first play's tutorial closed, the countdown.</summary>
+    static void StartFirstStage(GameRun game)
+    {
+        game.Do("click Stage1\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+    }
+
+    /// <summary>Plays on, frame by frame: the allies come in turn at the top and the bottom of the leader's column, so each one reached is followed by a swipe back the other way.</summary>
+    static void CollectAllies(GameRun game)
+    {
+        string direction = "down";
+        for (int frame = 0; frame < 3600 && Remaining > 0; frame++)
+        {
+            int before = Remaining;
+            game.Do("frames 1");
+            if (Object.FindObjectOfType<AllySpawnerScript>() != null && Remaining < before)
+            {
+                game.Do("swipe " + direction);
+                direction = direction == "down" ? "up" : "down";
+            }
+        }
+    }
+
+    /// <summary>Steers the leader about the middle of the grid, then at the first enemy to appear, keeping off the walls, until the game stops or that enemy is gone; false if none came.</summary>
+    static bool ChaseEnemy(GameRun game)
+    {
+        EnemyScript enemy = null;
+        for (int step = 0; step < 600; step++)
+        {
+            if (enemy == null)
+                enemy = Object.FindObjectOfType<EnemyScript>();
+            if (GameManagerScript.isGamePaused || (enemy != null && !enemy.gameObject.activeInHierarchy))
+                return true;
+            game.Do("swipe " + Toward(GamePlay.CurrentLeaderScript.nextGridPoint, enemy != null ? (Vector2)enemy.transform.position : new Vector2(10, -9)));
+            game.Do("frames 6");
+        }
+        return false;
+    }
+
+    /// <summary>The way from a cell toward a point, the longer leg first, never into a wall.</summary>
+    static string Toward(Vector2 from, Vector2 to)
+    {
+        Vector2 d = to - from;
+        string horizontal = d.x > 0 ? "right" : "left", vertical = d.y > 0 ? "up" : "down";
+        string way = Mathf.Abs(d.x) > Mathf.Abs(d.y) ? horizontal : vertical;
+        if ((way == "up" && from.y >= -1) || (way == "down" && from.y <= -18))
+            return horizontal;
+        if ((way == "right" && from.x >= 19) || (way == "left" && from.x <= 1))
+            return vertical;
+        return way;
+    }
+
+    [Fact]
+    public void TheMapOpensOnItsOverviewAndTheStageShowsItsMissionCharacterAndAutoBomb()
+    {
+        using (var game = OpenStageMap())
+        {
+            string shown = game.Show();
+            Assert.Contains("StageScreenUIController [Stage.Main]", shown);
+            Assert.Contains("selector currentSelector: Overview", shown);
+            Assert.Contains("OverviewAreaText: Area 1", shown);
+
+            Status.AdjustUserItem(ShopItemListAsset.ItemIDEnum.BOM, 2);
+            Status.AddCharacterList(CharacterAssetManager.CharacterNameEnum.BEN);
+            shown = game.Do("click Stage1\nframes 30\nshow");
+            Assert.Contains("selector currentSelector: StartGame", shown);
+            Assert.Contains("StartGameMissionText: Rescue 3 villagers!", shown);
+            Assert.Contains("StartGameTrophy1Text: Time ００：１５", shown);
+            Assert.Contains("CharacterSelectionBomRemainingText: x2", shown);
+            Assert.Contains("selector characterSelectionBOMIconSelector: OFF", shown);
+
+            shown = game.Do("click BomButton\nshow");
+            Assert.Contains("selector characterSelectionBOMIconSelector: ON", shown);
+            Assert.True(Status.IsAutoEquippedItem(ShopItemListAsset.ItemIDEnum.BOM));
+
+            shown = game.Do("click CharacterSelectButton\nframes 2\nswipe left\nframes 2\nshow");
+            Assert.Contains("StartGameCharacterNameText: Ben", shown);
+
+            game.Do("click StartButton\nframes 30");
+            Assert.Equal(CharacterAssetManager.CharacterNameEnum.BEN, Status.GetMainCharacter());
+            Assert.Contains("TutorialPopUpUIController [Stage.TutorialPopUp]", game.Show());
+            game.Do("back\nframes 30");
+            Assert.Contains("selector countSelector: 4", game.Show());
+            Assert.Contains("bgm: bgm_area01", game.Do("wait 4\nshow"));
+        }
+    }
+    [Fact]
+    public void ReachingTheAlliesClearsTheStageAndStoresItsTrophiesCoinsAndRewardCharacter()
+    {
+        string save_folder;
+        using (var game = OpenStageMap())
+        {
+            save_folder = game.SaveFolder;
+            int coins = Status.GetCurrentCoin();
+            StartFirstStage(game);
+            Assert.Contains("RemainingCharacterText: あと03", game.Show());
+            CollectAllies(game);
+            string shown = game.Do("wait 6\nshow");
+            Assert.Contains("selector currentSelector: GameClear", shown);
+            Assert.Contains("GameClearCoinReward: 5", shown);
+            Assert.Contains("selector GameClearTrophy1: A", shown);
+            Assert.Contains("selector GameClearTrophy2: B", shown);
+            Assert.Contains("selector GameClearTrophy3: C", shown);
+            Assert.Contains("CharacterDetailPopUpUIController [Stage.CharacterDetailPopUp]", shown);
+            Assert.Contains("uiTitle: Ben", shown);
+            Assert.Equal(coins + 5, Status.GetCurrentCoin());
+            Assert.Contains("StartGameStageText: 2", game.Do("back\nclick NextStageButton\nframes 30\nshow"));
+            game.Do("quit");
+        }
+        using (var game = OpenStageMap(save_folder))
+        {
+            Assert.Contains((int)CharacterAssetManager.CharacterNameEnum.BEN, Status.UserCharacterList);
+            Assert.Equal((int)CharacterCollectionScreenUIListItem.BookStatusEnum.NEW, Status.CharacterCollectionBookStatus[(int)CharacterAssetManager.CharacterNameEnum.BEN]);
+            Assert.Equal(new[] { 1, 2, 3 }, Status.GetStageClearData(0, 0).TrophyList);
+            Assert.Equal(1, Status.CurrentStage);
+            Assert.Contains("selector GameStartTrophy1: A", game.Do("click Stage1\nframes 30\nshow"));
+        }
+    }
+
+    [Fact]
+    public void SteeringIntoAnEnemyEndsTheGameAndGoesBackToCharacterSelection()
+    {
+        using (var game = OpenStageMap())
+        {
+            StartFirstStage(game);
+            Assert.True(ChaseEnemy(game));
+            Assert.True(GameManagerScript.isGamePaused);
+            Assert.True(Object.FindObjectsOfType<EnemyScript>().Any(e => (e.transform.position - GamePlay.CurrentLeaderScript.transform.position).magnitude < 1f));
+            string shown = game.Do("wait 1\ntouch\nframes 30\nshow");
+            Assert.Contains("selector currentSelector: StartGame", shown);
+            Assert.Contains("StartGameStageText: 1", shown);
+            Assert.DoesNotContain("GamePlayHudUIUIController [Stage.GamePlayHudUI]", shown);
+            Assert.Equal(0, Status.GetStageClearData(0, 0).TrophyList.Sum());
+        }
+    }
+
+    [Fact]
+    public void AnOwnedAutoBombIsUsedOnTheEnemyAndCounted()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.AdjustUserItem(ShopItemListAsset.ItemIDEnum.BOM, 1);
+            game.Do("click Stage1\nframes 30\nclick BomButton");
+            game.Do("click StartButton\nframes 30\nback\nframes 30\nwait 4");
+            Assert.True(ChaseEnemy(game));
+            Assert.False(GameManagerScript.isGamePaused);
+            Assert.Equal(0, Status.GetCurrentBom());
+            Assert.Equal(1, GameManagerScript.shieldAchievementValues.itemsUsed);
+        }
+    }
+    [Fact]
+    public void AnOwnedAutoPotionIsUsedOnTheWallAndCounted()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.AdjustUserItem(ShopItemListAsset.ItemIDEnum.POTION, 1);
+            game.Do("click Stage1\nframes 30\nclick PotionButton\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            game.Do("swipe left\nwait 4");
+            Assert.False(GameManagerScript.isGamePaused);
+            Assert.Equal(0, Status.GetCurrentPotion());
+            Assert.Equal(1, GameManagerScript.shieldAchievementValues.itemsUsed);
+            Assert.True(PartyMemberScript.isPartyInvincible);
+        }
+    }
+
+    [Fact]
+    public void TryAgainReplaysTheClearedStageAndBackRetiresToTheMap()
+    {
+        using (var game = OpenStageMap())
+        {
+            StartFirstStage(game);
+            CollectAllies(game);
+            string shown = game.Do("wait 6\nback\nclick TryAgainButton\nframes 30\nshow");
+            Assert.Equal(0, SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID);
+            Assert.Contains("RemainingCharacterText: あと03", shown);
+            Assert.Contains("bgm: bgm_area01", shown);
+            Assert.False(GameManagerScript.isGamePaused);
+            CollectAllies(game);
+            shown = game.Do("wait 6\nback\nframes 30\nshow");
+            Assert.Contains("selector currentSelector: Overview", shown);
+        }
+    }
+
+    [Fact]
+    public void PauseResumesAfterACountdownOpensOptionsAndLeavesForTheMap()
+    {
+        using (var game = OpenStageMap())
+        {
+            StartFirstStage(game);
+            Vector3 at = GamePlay.CurrentLeaderScript.transform.position;
+            string shown = game.Do("call GamePlayHudUIUIEvent.PauseButtonClick\nwait 1\nshow");
+            Assert.Contains("PausePopUpUIController [Stage.PausePopUp]", shown);
+            Assert.Contains("areaLabel: Area 1", shown);
+            Assert.Contains("stageLabel: STAGE1", shown);
+            Assert.Equal(at, GamePlay.CurrentLeaderScript.transform.position);
+            Assert.Contains("SettingsPopUpUIController [Stage.OptionPopUp]", game.Do("click OptionBtn\nframes 5\nshow"));
+            Assert.Contains("PausePopUpUIController [Stage.PausePopUp]", game.Do("back\nframes 5\nshow"));
+            Assert.Contains("selector countSelector: 4", game.Do("click ResumeBtn\nframes 5\nshow"));
+            Assert.True(GameManagerScript.isGamePaused);
+            game.Do("wait 4");
+            Assert.False(GameManagerScript.isGamePaused);
+            shown = game.Do("call GamePlayHudUIUIEvent.PauseButtonClick\nframes 5\nclick ToStageBtn\nframes 30\nshow");
+            Assert.Contains("selector currentSelector: Overview", shown);
+            Assert.DoesNotContain("GamePlayHudUIUIController [Stage.GamePlayHudUI]", shown);
+        }
+    }
+
+    [Fact]
+    public void ClearingAnAreasLastStageUnlocksItsTrophyOnPlayGames()
+    {
+        using (var game = OpenStageMap())
+        {
+            PlayGameServices.authenticate();
+            Status.CurrentStage = 5;
+            string shown = game.Do("click Stage6\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            CollectAllies(game);
+            shown = game.Do("wait 6");
+            Assert.Contains("PlayGameServices: unlockAchievement clear_area1", shown);
+            Assert.Equal(1, Status.CurrentArea);
+            Assert.Equal(0, Status.CurrentStage);
+        }
+    }
+
+    [Fact]
+    public void ALockedStageTakesNoTap()
+    {
+        using (var game = OpenStageMap())
+        {
+            Assert.Contains("selector currentSelector: Overview", game.Do("click Stage2\nframes 30\nshow"));
+            Assert.Contains("selector currentSelector: Overview", game.Do("click Area2\nframes 30\nshow"));
+            Assert.DoesNotContain("OverviewAreaText: Area 2", game.Show());
+        }
+    }
+
+    [Fact]
+    public void AStageKeepsItsBestTimeAndEveryTrophyAndTheSaveDataCarriesThem()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.SetStageClearData(0, 0, new UserStatusManager.StageClearData { BestTime = 12f, TrophyList = new[] { 1, 0, 3 } });
+            Status.SetStageClearData(0, 0, new UserStatusManager.StageClearData { BestTime = 20f, TrophyList = new[] { 0, 2, 0 } });
+            Status.SetStageClearData(0, 1, new UserStatusManager.StageClearData { BestTime = 8f, TrophyList = new[] { 0, 0, 0 } });
+            Assert.Equal(12f, Status.GetStageClearData(0, 0).BestTime);
+            Assert.Equal(new[] { 1, 2, 3 }, Status.GetStageClearData(0, 0).TrophyList);
+            Assert.Equal(8f, Status.GetLastPlayedStageClearData().BestTime);
+            Assert.Equal(0, Status.GetStageClearData(0, 2).TrophyList.Sum());
+            Assert.Equal(12f, Status.GetTotalBestTimeUntilNow(0, 0));
+            Assert.Equal(20f, Status.GetTotalBestTimeUntilNow(2, 6));
+            Assert.False(Status.IsGameCompleted);
+
+            string exported = SingletonNode<DataStorageManager>.Instance.ExportData();
+            SingletonNode<DataStorageManager>.Instance.Save(UserStatusManager.UserStatusSaveKeyEnum.USER_STATUS_TROPHY.ToString(), new System.Collections.Generic.List<UserStatusManager.StageClearData>());
+            SingletonNode<DataStorageManager>.Instance.ImportDataFromJSON(exported);
+            Assert.Equal(new[] { 1, 2, 3 }, Status.GetStageClearData(0, 0).TrophyList);
+            Assert.Equal(20f, Status.GetTotalBestTimeUntilNow(8, 6));
+        }
+    }
+}
