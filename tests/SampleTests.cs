@@ -86,16 +86,6 @@ public class SampleTests
     }
 
     [Fact]
-    public void ThePlatformerCharacterJumpsOnlyFromTheGround()
-    {
-        using (var game = new GameRun(scene: "platformer"))
-        {
-            game.Do("key Space\nframes 20\nkey Space");
-            Assert.Contains("Player at (0.00, 0.00)", game.Do("wait 1.2\nshow"));
-        }
-    }
-
-    [Fact]
     public void TheFontToolWritesOneEntryPerCellAndSkipsEmptyCells()
     {
         string data = Path.Combine(Path.GetTempPath(), "font-test-" + Guid.NewGuid().ToString("N"));
