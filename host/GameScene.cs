@@ -118,6 +118,12 @@ namespace Player
                 {
                     string[] path = component.Name.Split('/');
                     Type t = GameType(path.Last()) ?? typeof(UIWidget).Assembly.GetType(path.Last()) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + path.Last());
+                    // "object/GameObject": {"active": false} holds that object hidden at load.
+                    if (t == typeof(GameObject))
+                    {
+                        SceneData.NamedComponent(string.Join("/", path.Take(path.Length - 1)), typeof(Transform)).gameObject.SetActive(component.Value.GetProperty("active").GetBoolean());
+                        continue;
+                    }
                     Component c = path.Length > 1 ? SceneData.NamedComponent(string.Join("/", path.Take(path.Length - 1)), t) : go.GetComponentsInChildren(t, true).FirstOrDefault() ?? SceneData.AddComponent(go, t);
                     SceneData.Fill(c, component.Value);
                 }

@@ -248,6 +248,19 @@ public class StageTests
     }
 
     [Fact]
+    public void BackOnTheMapReturnsToMyPage()
+    {
+        using (var game = new GameRun())
+        {
+            game.Do("frames 600");
+            SingletonNode<GameRoot>.Instance.SendInterStateMessage<GameMainState>("GoToMyPage");
+            string shown = game.Do("frames 30\nclick ToStageButton\nframes 200\nback\nframes 30\nshow");
+            Assert.Contains("MyPageScreenUIController [MyPage.Main]", shown);
+            Assert.Contains("bgm: bgm_mypage", shown);
+        }
+    }
+
+    [Fact]
     public void ALockedStageTakesNoTap()
     {
         using (var game = OpenStageMap())
