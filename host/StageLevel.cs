@@ -1,10 +1,13 @@
 // The stage prefabs of GamePlayManager's area and stage list, built in code: one blank placeholder
 // level (the grid with its walls, the leader, as many ally spawn points as the stage's settings give, the enemy
-// and item spawners, the camera), and the scene's gameplay objects the levels use (the pool with
-// the ally, enemy, item and effect prefabs, the item spawner, the footsteps sound).
+// and item spawners, the camera), on the last stage of areas 1 to 8 with the King Slime and its charge points,
+// on the final stage with the Demon Lord, its attacks, its four charge-point chains and the credits; and the
+// scene's gameplay objects the levels use (the pool with the ally, enemy, item and effect prefabs, the item
+// spawner, the footsteps sound). Animators get their clips and events from data/AnimatorControllers.json.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 
 namespace Player
@@ -30,10 +33,24 @@ namespace Player
         /// <summary>The leader starts at the bottom of column 10 heading up; the ally spawn points take turns at the top and the bottom of that column.</summary>
         public static readonly Vector2 LeaderStart = new Vector2(10, -16), TopSpawn = new Vector2(10, -5), BottomSpawn = new Vector2(10, -15);
 
+        /// <summary>The bosses stand left of the allies' column; the King Slime's charge points run down column 16, the Demon Lord's chains lie on the four sides.</summary>
+        public static readonly Vector2 BossSpot = new Vector2(4, -10);
+        static readonly Vector2[] KingSlimeChain = { new Vector2(16, -5), new Vector2(16, -10), new Vector2(16, -15) };
+        static readonly Vector2[][] DemonLordChains =
+        {
+            new[] { new Vector2(16, -5), new Vector2(16, -15) },
+            new[] { new Vector2(7, -3), new Vector2(14, -3) },
+            new[] { new Vector2(16, -15), new Vector2(16, -5) },
+            new[] { new Vector2(14, -17), new Vector2(7, -17) },
+        };
+
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static JsonElement controllers;
 
         public static void Build(GameObject scene, Func<Type, UnityEngine.Object> shared)
         {
+            controllers = SceneData.ReadJson("AnimatorControllers.json");
             GameObject templates = Child(scene, "StagePrefabs");
             templates.SetActive(false);
 
@@ -70,13 +87,14 @@ namespace Player
             {
                 areas[area].StageList = new List<GamePlay>();
                 for (int stage = 0; settings.GetMissionParameterData(area, stage) != null; stage++)
-                    areas[area].StageList.Add(Level(templates, string.Format("Stage{0}-{1}", area + 1, stage + 1), settings.GetMissionParameterData(area, stage).NumberOfAllies, allies, effect, enemy));
+                    areas[area].StageList.Add(Level(templates, area, stage, settings.GetMissionParameterData(area, stage).NumberOfAllies, allies, effect, enemy));
             }
         }
 
-        static GamePlay Level(GameObject templates, string name, int number_of_allies, List<GameObject> allies, GameObject effect, GameObject enemy)
+        static GamePlay Level(GameObject templates, int area, int stage, int number_of_allies, List<GameObject> allies, GameObject effect, GameObject enemy)
         {
-            GameObject level = Child(templates, name);
+            bool final_stage = area == 8 && stage == 6;
+            GameObject level = Child(templates, string.Format("Stage{0}-{1}", area + 1, stage + 1));
             GamePlay game_play = level.AddComponent<GamePlay>();
 
             GameObject manager_object = Child(level, "GameManager");
@@ -122,7 +140,7 @@ namespace Player
             ItemParts(auto_potion);
             auto_potion.gameObject.SetActive(false);
             CGAnimCharacterSwitcher switcher = leader_object.AddComponent<CGAnimCharacterSwitcher>();
-            LeaderScript leader = leader_object.AddComponent<LeaderScript>();
+            LeaderScript leader = final_stage ? leader_object.AddComponent<LeaderBossScript>() : leader_object.AddComponent<LeaderScript>();
             leader.movementSpeed = 3f;
             leader.forceFieldSprite = force_field;
             Set(leader, "effect", effect.transform);
@@ -151,7 +169,118 @@ namespace Player
             follow.missionClearObject.gameObject.SetActive(false);
             follow.gameOverObject = Child(camera_object, "game_over").transform;
             follow.gameOverObject.gameObject.SetActive(false);
+
+            if (stage == 5 && area < 8)
+            {
+                manager.isBossSpawnable = true;
+                Boss<KingSlimeScript>(level, "KingSlime", manager, camera_object);
+                manager.chargePoints = ChargePoints(level, "ChargePoints", KingSlimeChain);
+            }
+            else if (final_stage)
+            {
+                DemonLord(level, Boss<DemonLordScript>(level, "DemonLord", manager, camera_object), (LeaderBossScript)leader, enemy_spawner);
+            }
             return game_play;
+        }
+
+        /// <summary>A boss at the boss spot, hidden until it is spawned; its collider waits for its entrance clip.</summary>
+        static T Boss<T>(GameObject level, string name, GameManagerScript manager, GameObject camera_object) where T : BossScript
+        {
+            GameObject boss = Body(level, name, "Boss", BossSpot);
+            boss.GetComponent<BoxCollider2D>().enabled = false;
+            boss.GetComponent<Animator>().runtimeAnimatorController = Controller(name);
+            T script = boss.AddComponent<T>();
+            script.mainCamera = camera_object.GetComponent<Camera>();
+            script.gameManagerScript = manager;
+            boss.SetActive(false);
+            manager.bossGameObject = boss;
+            return script;
+        }
+
+        /// <summary>A hidden chain of charge points, the first one active, each linked to the next.</summary>
+        static GameObject ChargePoints(GameObject level, string name, Vector2[] points)
+        {
+            GameObject chain = Child(level, name);
+            ChargePointScript next = null;
+            for (int i = points.Length - 1; i >= 0; i--)
+            {
+                GameObject point = Body(chain, "ChargePoint" + (i + 1), "ChargePoint", points[i]);
+                ChargePointScript script = point.AddComponent<ChargePointScript>();
+                script.nextChargePointScript = next;
+                script.isActive = i == 0;
+                script.spriteRenderer = point.GetComponent<SpriteRenderer>();
+                script.animator = point.GetComponent<Animator>();
+                script.collider2D = point.GetComponent<BoxCollider2D>();
+                script.collider2D.enabled = script.isActive;
+                script.particlesSpriteRenderer = Child(point, "particles").AddComponent<SpriteRenderer>();
+                script.minimapIconSpriteRenderer = Child(point, "minimap_icon").AddComponent<SpriteRenderer>();
+                script.sparkleEffect = Child(point, "sparkle");
+                script.sparkleEffect.SetActive(false);
+                next = script;
+            }
+            chain.SetActive(false);
+            return chain;
+        }
+
+        /// <summary>The final stage: the leader calls the Demon Lord when few allies are left; its attacks, chains, the ending's objects and the credits.</summary>
+        static void DemonLord(GameObject level, DemonLordScript boss, LeaderBossScript leader, EnemySpawnerScript enemy_spawner)
+        {
+            leader.alliesRequiredForBossSpawn = 5;
+            leader.bossGameObject = boss.gameObject;
+            leader.bossScript = boss;
+            leader.enemySpawnerScript = enemy_spawner;
+
+            GameObject attacks = Child(level, "Attacks");
+            boss.iceAttackPrefabs = new[] { Hidden(attacks, "ice1"), Hidden(attacks, "ice2"), Hidden(attacks, "ice3") };
+            boss.fireAttackPrefab = Hidden(attacks, "fire");
+            boss.lightningAttackPrefabs = new[] { Hidden(attacks, "lightning1"), Hidden(attacks, "lightning2"), Hidden(attacks, "lightning3") };
+            boss.energyAttackPrefab = Hidden(attacks, "energy_ball");
+            boss.energyAttackPrefab.transform.position = BossSpot;
+            boss.energyAttackPrefab.AddComponent<Animator>().runtimeAnimatorController = Controller("EnergyAttack");
+            EnergyAttackScript energy = boss.energyAttackPrefab.AddComponent<EnergyAttackScript>();
+            energy.playerTransform = leader.transform;
+            energy.speed = 1.5f;
+            boss.iceAttackSpawnAnimationSmall = Hidden(boss.gameObject, "ice_spawn_small");
+            boss.iceAttackSpawnAnimationLarge = Hidden(boss.gameObject, "ice_spawn_large");
+
+            boss.chargePointsIce = ChargePoints(level, "ChargePointsIce", DemonLordChains[0]);
+            boss.chargePointsFire = ChargePoints(level, "ChargePointsFire", DemonLordChains[1]);
+            boss.chargePointsLightning = ChargePoints(level, "ChargePointsLightning", DemonLordChains[2]);
+            boss.chargePointsEnergy = ChargePoints(level, "ChargePointsEnergy", DemonLordChains[3]);
+
+            boss.meisaSparkle = Hidden(level, "meisa_sparkle");
+            boss.minimapCamera = Child(level, "MinimapCamera");
+            boss.creditsObject = Hidden(level, "Credits");
+            Animator credits_animator = boss.creditsObject.AddComponent<Animator>();
+            credits_animator.runtimeAnimatorController = Controller("Credits");
+            credits_animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            Set(boss.creditsObject.AddComponent<CreditsScript>(), "gameManagerScript", boss.gameManagerScript);
+        }
+
+        /// <summary>A child object that the prefab held hidden until the code shows it.</summary>
+        static GameObject Hidden(GameObject parent, string name)
+        {
+            GameObject go = Child(parent, name);
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>An animator controller of data/AnimatorControllers.json: its clips, named after the state or trigger that plays them, with their events.</summary>
+        static RuntimeAnimatorController Controller(string name)
+        {
+            var clips = new List<AnimationClip>();
+            foreach (JsonProperty clip in controllers.GetProperty(name).EnumerateObject())
+            {
+                var events = new List<AnimationEvent>();
+                foreach (JsonElement e in clip.Value.EnumerateArray())
+                {
+                    var animation_event = new AnimationEvent();
+                    SceneData.Fill(animation_event, e);
+                    events.Add(animation_event);
+                }
+                clips.Add(new AnimationClip { name = clip.Name, events = events.ToArray() });
+            }
+            return new RuntimeAnimatorController { name = name, animationClips = clips.ToArray() };
         }
 
         static void Wall(GameObject walls, Vector2 center, Vector2 size)
@@ -198,6 +327,7 @@ namespace Player
         static void ItemParts(ItemScript item)
         {
             item.animator = item.GetComponent<Animator>() ?? item.gameObject.AddComponent<Animator>();
+            item.animator.runtimeAnimatorController = Controller("Item");
             item.minimapIcon = Child(item.gameObject, "minimap_icon");
             item.childSprites = new[] { item.GetComponent<SpriteRenderer>() ?? item.gameObject.AddComponent<SpriteRenderer>() };
             if (item.GetComponent<Collider2D>() == null) item.gameObject.AddComponent<BoxCollider2D>().enabled = false;

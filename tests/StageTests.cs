@@ -1,8 +1,10 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-/// <summary>Jobs 13 to 15: the stage map, character selection, a stage played to its clear or its game over.</summary>
+/// <summary>Jobs 13 to 15: the stage map, character selection, a stage played to its clear or its game over, the bosses and the items on the board.</summary>
 public class StageTests
 {
     /// <summary>Past the splash, then the game's main state opens the stage screen.</summary>
@@ -74,6 +76,54 @@ public class StageTests
         if ((way == "right" && from.x >= 19) || (way == "left" && from.x <= 1))
             return vertical;
         return way;
+    }
+
+    /// <summary>The way toward a point, or where an enemy is near that way's next cell, the way with the most room from the enemies; never into a wall.</summary>
+    static string Way(Vector2 from, Vector2 to)
+    {
+        EnemyScript[] enemies = Object.FindObjectsOfType<EnemyScript>();
+        Func<Vector2, float> room = cell => enemies.Select(e => Mathf.Min((cell - e.nextGridPoint).magnitude, (cell - (Vector2)e.transform.position).magnitude)).DefaultIfEmpty(99f).Min();
+        string way = Toward(from, to);
+        if (room(from + Step(way)) >= 2.5f)
+            return way;
+        return new[] { "up", "down", "left", "right" }.Where(w => InGrid(from + Step(w))).OrderByDescending(w => room(from + Step(w))).First();
+    }
+
+    static Vector2 Step(string way)
+    {
+        return way == "up" ? new Vector2(0, 1) : way == "down" ? new Vector2(0, -1) : way == "left" ? new Vector2(-1, 0) : new Vector2(1, 0);
+    }
+
+    static bool InGrid(Vector2 cell)
+    {
+        return cell.x >= 1 && cell.x <= 19 && cell.y <= -1 && cell.y >= -18;
+    }
+
+    /// <summary>Steers the leader toward the point, dodging enemies, until done holds; false when the game stops first (not for a boss scene).</summary>
+    static bool Steer(GameRun game, Func<Vector2> target, Func<bool> done)
+    {
+        for (int step = 0; step < 4000; step++)
+        {
+            if (done())
+                return true;
+            if (GameManagerScript.isGamePaused && !BossScript.isBossBeingSummoned)
+                return false;
+            game.Do("swipe " + Way(GamePlay.CurrentLeaderScript.nextGridPoint, target()) + "\nframes 6");
+        }
+        return false;
+    }
+
+    /// <summary>The ally waiting to be picked up, else the middle of the grid.</summary>
+    static Vector2 FreeAlly()
+    {
+        FollowerScript free = Object.FindObjectsOfType<FollowerScript>().FirstOrDefault(f => !f.isFollowing);
+        return free != null ? (Vector2)free.transform.position : new Vector2(10, -10);
+    }
+
+    /// <summary>The charge point to take next, if a chain is out.</summary>
+    static ChargePointScript ActivePoint()
+    {
+        return Object.FindObjectsOfType<ChargePointScript>().FirstOrDefault(p => p.isActive);
     }
 
     [Fact]
@@ -232,19 +282,98 @@ public class StageTests
     }
 
     [Fact]
-    public void ClearingAnAreasLastStageUnlocksItsTrophyOnPlayGames()
+    public void TheKingSlimeComesAfterTheLastAllyBouncesTheLeaderUntilItsChainIsChargedThenFallsToTheAreasClear()
     {
         using (var game = OpenStageMap())
         {
             PlayGameServices.authenticate();
             Status.CurrentStage = 5;
-            string shown = game.Do("click Stage6\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
-            CollectAllies(game);
-            shown = game.Do("wait 6");
+            game.Do("click Stage6\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            Assert.True(Steer(game, FreeAlly, () => Remaining == 0));
+            KingSlimeScript boss = Object.FindObjectOfType<KingSlimeScript>();
+            Assert.True(game.Do("wait 9\nshow").Contains("sprite targetBackground: boss_1") && GameManagerScript.isGamePaused);
+            Assert.Contains("bgm: bgm_last_stage_boss", game.Do("back\nwait 4\nshow"));
+            Assert.False(GameManagerScript.isGamePaused);
+            Assert.Equal(3, Object.FindObjectsOfType<ChargePointScript>().Length);
+
+            Assert.True(Steer(game, () => boss.transform.position, () => boss.GetComponent<Animator>().GetBool("isBarrierActivated")));
+            Assert.False(GameManagerScript.isGamePaused);
+            Assert.True(Steer(game, () => ActivePoint().transform.position, () => ActivePoint() == null));
+            Assert.True(Steer(game, () => boss.transform.position, () => GameManagerScript.isGamePaused));
+            string shown = game.Do("wait 8\nshow");
+            Assert.True(boss.GetComponent<Animator>().GetBool("isDead"));
             Assert.Contains("PlayGameServices: unlockAchievement clear_area1", shown);
+            Assert.Contains("selector currentSelector: GameClear", shown);
+            Assert.Contains("GameClearCoinReward: 30", shown);
+            Assert.Contains("selector GameClearTrophy1: A", shown);
             Assert.Equal(1, Status.CurrentArea);
             Assert.Equal(0, Status.CurrentStage);
         }
+    }
+
+    [Fact]
+    public void TheDemonLordTransformsLosesItsFourBarriersToTheirChainsAndItsCreditsEndInTheClear()
+    {
+        string save_folder;
+        using (var game = OpenStageMap())
+        {
+            save_folder = game.SaveFolder;
+            PlayGameServices.authenticate();
+            Status.CurrentArea = 8;
+            Status.CurrentStage = 6;
+            game.Do("click Area9\nframes 30\nclick Stage7\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            Assert.True(Steer(game, FreeAlly, () => Remaining == 0));
+            DemonLordScript boss = Object.FindObjectOfType<DemonLordScript>();
+            Animator animator = boss.GetComponent<Animator>();
+            Assert.True(BossScript.isBossBeingSummoned);
+            Assert.True(Steer(game, () => ActivePoint() != null ? ActivePoint().transform.position : boss.transform.position, () => animator.GetBool("isDead")));
+            Assert.True(new[] { "isIceBarrierBroken", "isFireBarrierBroken", "isLightningBarrierBroken", "hasTransformed" }.All(animator.GetBool));
+            Assert.Equal(DemonLordScript.BossPhases.ENERGY_PHASE, boss.currentBossPhase);
+
+            Assert.DoesNotContain("[Stage.GamePlayHudUI]", game.Do("wait 3.5\nshow"));
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "bgm_mypage");
+            Assert.Contains("bgm: bgm_world_map", game.Do("wait 6\nshow"));
+            string shown = game.Do("wait 10\ntouch\nframes 30\nshow");
+            Assert.Contains("PlayGameServices: unlockAchievement clear_area9", shown);
+            Assert.Contains("gameClearQuestionLabel: Play this stage again?", shown);
+            game.Do("quit");
+        }
+        using (var game = OpenStageMap(save_folder))
+        {
+            Assert.True(Status.IsGameCompleted);
+        }
+    }
+
+    [Fact]
+    public void APickedUpItemLeavesTheBoardAndTheNextStagesItemIsPickedUpToo()
+    {
+        using (var game = OpenStageMap())
+        {
+            StartFirstStage(game);
+            ItemScript first = PickUpItem(game);
+            Assert.True(PartyMemberScript.isPartyInvincible);
+            Assert.True(first.gameObject.activeSelf);
+            game.Do("wait 1");
+            Assert.False(first.gameObject.activeSelf);
+            Assert.Null(first.transform.parent);
+
+            game.Do("call GamePlayHudUIUIEvent.PauseButtonClick\nframes 5\nclick ToStageBtn\nframes 30\nclick Stage1\nframes 30\nclick StartButton\nframes 30\nwait 4");
+            Assert.False(PartyMemberScript.isPartyInvincible);
+            Assert.Same(first, PickUpItem(game));
+            Assert.True(PartyMemberScript.isPartyInvincible);
+        }
+    }
+
+    /// <summary>Steers onto the first item on the board that can be picked up, and returns it once picked up.</summary>
+    static ItemScript PickUpItem(GameRun game)
+    {
+        ItemScript item = null;
+        Assert.True(Steer(game, () => item != null ? (Vector2)item.transform.position : new Vector2(10, -10), () =>
+        {
+            item = item ?? Object.FindObjectsOfType<ItemScript>().FirstOrDefault(i => i.collider2D.enabled);
+            return item != null && !item.collider2D.enabled;
+        }));
+        return item;
     }
 
     [Fact]

@@ -1,6 +1,8 @@
-// Stand-in of the Unity engine (UnityEngine): Animator (keeps its parameters, layer weights and played states; no clips play), AnimationClip, AnimationCurve.
+// Stand-in of the Unity engine (UnityEngine): Animator (keeps its parameters, layer weights and played states; the base layer's clip
+// plays in the time of its update mode and calls its events), AnimationClip with its events, RuntimeAnimatorController, AnimationCurve.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -11,6 +13,10 @@ namespace UnityEngine
     {
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        [NonSerialized] AnimationClip clip;
+        [NonSerialized] float clipTime;
+        [NonSerialized] int nextEvent;
         [NonSerialized] readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         [NonSerialized] readonly Dictionary<int, float> weights = new Dictionary<int, float>();
         [NonSerialized] readonly Dictionary<int, string> states = new Dictionary<int, string>();
@@ -41,9 +47,14 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => parameters[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public float GetFloat(int id) => Get<float>(id);
-        /// A trigger stays set until reset (no state machine consumes it).
-        public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
-        public void SetTrigger(int id) => parameters[id] = true;
+        /// A trigger stays set until reset (no state machine consumes it); the clip it leads to, if the controller has one, plays.
+        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+        public void SetTrigger(int id)
+        {
+            parameters[id] = true;
+            AnimationClip next = Clip(id);
+            if (next != null) PlayClip(next);
+        }
         public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
         public void ResetTrigger(int id) => parameters[id] = false;
 
@@ -51,16 +62,63 @@ namespace UnityEngine
         public float GetLayerWeight(int layerIndex) => weights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1f : 0f;
         public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
 
-        /// Records the state name for the layer (layer -1 means the base layer).
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[Math.Max(layer, 0)] = stateName;
+        /// Records the state name for the layer (layer -1 means the base layer); on the base layer its clip plays, or none.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            states[Math.Max(layer, 0)] = stateName;
+            if (layer <= 0) PlayClip(Clip(StringToHash(stateName)));
+        }
         /// Stand-in only: the state last given to Play on that layer, or null.
         public string PlayedState(int layer = 0) => states.TryGetValue(layer, out var s) ? s : null;
+
+        /// The controller's clip named after that state or trigger.
+        AnimationClip Clip(int id) => runtimeAnimatorController?.animationClips.FirstOrDefault(c => StringToHash(c.name) == id);
+
+        void PlayClip(AnimationClip next)
+        {
+            clip = next;
+            clipTime = 0f;
+            nextEvent = 0;
+        }
+
+        /// Enabling starts the default state's clip ("Entry") from its beginning, as the engine does.
+        internal override void EngineEnable() => PlayClip(Clip(StringToHash("Entry")));
+        internal override void EngineDisable() => clip = null;
+
+        /// Run by the frame loop after Update: the clip moves on by the frame's time of the update mode, and its events that fall due
+        /// call their methods on this object (SendMessage), each once.
+        internal void Advance()
+        {
+            if (clip == null || !isActiveAndEnabled) return;
+            AnimationClip playing = clip;
+            clipTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+            while (clip == playing && isActiveAndEnabled && nextEvent < playing.events.Length && playing.events[nextEvent].time <= clipTime)
+            {
+                AnimationEvent e = playing.events[nextEvent++];
+                go.SendMessage(e.functionName, e.floatParameter);
+            }
+        }
     }
 
-    /// A named placeholder clip.
+    /// A controller's clips, each named after what plays it: "Entry" (the default state, played when the animator is enabled), a trigger, or a state given to Play.
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    /// A method called by name at its time in the clip, with its float parameter.
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public float floatParameter;
+    }
+
+    /// A named placeholder clip with its events, in time order.
     public sealed class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
 
     [Serializable]

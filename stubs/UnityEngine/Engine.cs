@@ -26,7 +26,7 @@ namespace UnityEngine
         public static IList<GameObject> AllObjects => objects.AsReadOnly();
 
         // ---------------- the frame ----------------
-        /// Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, physics, audio, end of frame, destruction, level load.
+        /// Runs one frame: Start, FixedUpdate, Update, coroutines, Invoke, animation events, LateUpdate, physics, audio, end of frame, destruction, level load.
         public static void Frame()
         {
             Time.Advance(FrameStep);
@@ -37,6 +37,7 @@ namespace UnityEngine
             Call("Update");
             Scheduler.ResumeCoroutines();
             Scheduler.RunInvokes();
+            foreach (var a in components.OfType<Animator>().ToList()) a.Advance();
             Call("LateUpdate");
             if (Time.deltaTime > 0f) Physics2D.Step(Time.deltaTime);
             foreach (var a in components.OfType<AudioSource>().ToList()) a.Advance(Time.unscaledDeltaTime);
