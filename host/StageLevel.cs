@@ -54,8 +54,7 @@ namespace Player
             GameObject templates = Child(scene, "StagePrefabs");
             templates.SetActive(false);
 
-            GameObject effect = Child(templates, "effect");
-            effect.AddComponent<Animator>();
+            GameObject effect = Effect(templates, "effect");
             var allies = new List<GameObject>();
             foreach (CharacterAssetManager.CharacterNameEnum name in Allies) allies.Add(Ally(templates, name));
             GameObject bomb = Item<BombScript>(templates, "bomb");
@@ -66,7 +65,7 @@ namespace Player
             PoolingManagerScript pool = pool_object.AddComponent<PoolingManagerScript>();
             pool.followerPrefabs = allies.ToArray();
             pool.enemyPrefabs = new[] { enemy };
-            pool.effectPrefabs = new[] { effect };
+            pool.effectPrefabs = new[] { effect, Effect(templates, "smack_effect") };
             pool.itemPrefabs = new[] { bomb, potion };
 
             ItemSpawnerScript item_spawner = Child(scene, "ItemSpawner").AddComponent<ItemSpawnerScript>();
@@ -231,8 +230,10 @@ namespace Player
             leader.enemySpawnerScript = enemy_spawner;
 
             GameObject attacks = Child(level, "Attacks");
-            boss.iceAttackPrefabs = new[] { Hidden(attacks, "ice1"), Hidden(attacks, "ice2"), Hidden(attacks, "ice3") };
+            boss.iceAttackPrefabs = new[] { IceAttack(attacks, "ice1"), IceAttack(attacks, "ice2"), IceAttack(attacks, "ice3") };
             boss.fireAttackPrefab = Hidden(attacks, "fire");
+            boss.fireAttackPrefab.AddComponent<Animator>().runtimeAnimatorController = Controller("FireAttack");
+            boss.fireAttackPrefab.AddComponent<FireAttackScript>();
             boss.lightningAttackPrefabs = new[] { Hidden(attacks, "lightning1"), Hidden(attacks, "lightning2"), Hidden(attacks, "lightning3") };
             boss.energyAttackPrefab = Hidden(attacks, "energy_ball");
             boss.energyAttackPrefab.transform.position = BossSpot;
@@ -255,6 +256,24 @@ namespace Player
             credits_animator.runtimeAnimatorController = Controller("Credits");
             credits_animator.updateMode = AnimatorUpdateMode.UnscaledTime;
             Set(boss.creditsObject.AddComponent<CreditsScript>(), "gameManagerScript", boss.gameManagerScript);
+        }
+
+        /// <summary>An ice spike: a hidden grid body whose trigger hits what stands on its cell.</summary>
+        static GameObject IceAttack(GameObject attacks, string name)
+        {
+            GameObject ice = Body(attacks, name, "Untagged", Vector2.zero);
+            ice.AddComponent<IceAttackScript>();
+            ice.SetActive(false);
+            return ice;
+        }
+
+        /// <summary>A pooled effect, whose clip ends by handing it back to the pool.</summary>
+        static GameObject Effect(GameObject templates, string name)
+        {
+            GameObject effect = Child(templates, name);
+            effect.AddComponent<Animator>().runtimeAnimatorController = Controller("Effect");
+            effect.AddComponent<DestroyScript>();
+            return effect;
         }
 
         /// <summary>A child object that the prefab held hidden until the code shows it.</summary>

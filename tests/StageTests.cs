@@ -345,6 +345,31 @@ public class StageTests
     }
 
     [Fact]
+    public void AnIceSpikeDestroysTheEnemyOnItsCellAndAPooledEffectIsReusedAfterItsClip()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.CurrentArea = 8;
+            Status.CurrentStage = 6;
+            game.Do("click Area9\nframes 30\nclick Stage7\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            EnemyScript enemy = null;
+            Assert.True(Steer(game, FreeAlly, () => (enemy = Object.FindObjectOfType<EnemyScript>()) != null && enemy.GetComponent<Collider2D>().enabled));
+            GameObject ice = ((LeaderBossScript)GamePlay.CurrentLeaderScript).bossScript.iceAttackPrefabs[0];
+            ice.transform.position = enemy.transform.position;
+            ice.SetActive(true);
+            game.Do("frames 2");
+            Assert.False(enemy.gameObject.activeSelf);
+            Assert.Null(enemy.transform.parent);
+
+            PoolingManagerScript pool = SingletonNode<PoolingManagerScript>.Instance;
+            GameObject smack = pool.InstantiatePooledObject("smack_effect", PoolingManagerScript.ObjectType.EFFECT_OBJECT, Vector3.zero);
+            game.Do("wait 1");
+            Assert.False(smack.activeSelf);
+            Assert.Same(smack, pool.InstantiatePooledObject("smack_effect", PoolingManagerScript.ObjectType.EFFECT_OBJECT, Vector3.zero));
+        }
+    }
+
+    [Fact]
     public void APickedUpItemLeavesTheBoardAndTheNextStagesItemIsPickedUpToo()
     {
         using (var game = OpenStageMap())
