@@ -89,10 +89,8 @@ public class ButtonSelectorManager : SingletonNode<ButtonSelectorManager>
                     {
                         last_controller.SetActive();
                     }
-                    // A remembered selector that was unregistered is still non-null here, so the
-                    // default is not applied in that case and the group is left with nothing
-                    // highlighted.
-                    if (last_controller == null)
+                    // A remembered selector that was unregistered falls back to the default too.
+                    if (last_controller == null || !actives_group.Contains(last_controller))
                     {
                         // Only the first selector marked ActiveByDefault is activated; if none is
                         // marked, the group stays with nothing highlighted.

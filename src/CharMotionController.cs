@@ -39,8 +39,9 @@ public class CharMotionController : MonoBehaviour
 
     public void WalkLeft()
     {
-        // Repeat calls are ignored, so the trigger fires only on a direction change.
-        if (directionLeft == true) return;
+        // Repeat calls while walking are ignored, so the trigger fires only on a direction change
+        // or a new start.
+        if (directionLeft == true && animator.GetBool("IsWalking")) return;
 
         directionLeft = true;
         animator.SetTrigger("LeftWalk");
@@ -50,7 +51,7 @@ public class CharMotionController : MonoBehaviour
 
     public void WalkRight()
     {
-        if (directionLeft == false) return;
+        if (directionLeft == false && animator.GetBool("IsWalking")) return;
 
         directionLeft = false;
         animator.SetTrigger("RightWalk");

@@ -10,7 +10,8 @@ public class CloudAnimationController : MonoBehaviour {
     }
 
     public void Play() {
-        // Enabling resumes the NGUI tween from its current progress rather than restarting it.
+        // The NGUI tween is rewound first, so a cloud whose tween has finished animates again.
+        positionTweener.ResetToBeginning();
         positionTweener.enabled = true;
     }
 

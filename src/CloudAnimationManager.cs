@@ -49,7 +49,7 @@ public class CloudAnimationManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Only the top and bottom layers are stopped here.
+	/// Stops the top, bottom and middle layers.
 	/// </summary>
 	public void Stop() {
 		foreach (CloudAnimationController tc in topCloudList) {
@@ -58,5 +58,8 @@ public class CloudAnimationManager : MonoBehaviour {
 		foreach (CloudAnimationController dc in bottomCloudList) {
 			dc.Stop();
 		}		
+		foreach (CloudAnimationController mc in middleCloudList) {
+			mc.Stop();
+		}
 	}
 }

@@ -56,6 +56,9 @@ public class DRANETECButtonSelectorController : MonoBehaviour {
 	///////////////////////////////////////////////////////////////////////////////
 	private void OnDisable() {
 
+		// The blink coroutine stops with the object, so the next SetActive may start it again.
+		isAnimating = false;
+
 		if (SingletonNode<ButtonSelectorManager>.Instance == null) {
 			return;
 		}

@@ -54,6 +54,8 @@ public class DRANETECSelector : MonoBehaviour
         // duplicates are skipped in both lookups.
         selectionDict = new Dictionary<string, DRANETECLayoutBase>();
         selectionList = new List<DRANETECLayoutBase>();
+        // Nothing is selected yet, so a first SetActive of index 0 is not taken for a repeat.
+        curSelectedID = -1;
 
         DRANETECLayoutBase[] arr = this.GetComponentsInChildren<DRANETECLayoutBase>();
         foreach (DRANETECLayoutBase ui in arr)

@@ -161,6 +161,7 @@ public class DRANETECTransition : MonoBehaviour
                 // currentTargetID - 1.
                 this.currentTargetID++;
                 this.currentTarget = TransitionList[currentTargetID - 1];
+                this.transitionTimeCounter = 0.0f;
                 this.isInTransition = true;
 
                 this.enabled = true;
@@ -182,6 +183,7 @@ public class DRANETECTransition : MonoBehaviour
             this.currentTransitionState = DRANETECTransitionStateEnum.SHOW_IN;
             this.currentTargetID = 1;
             this.currentTarget = TransitionList[currentTargetID - 1];
+            this.transitionTimeCounter = 0.0f;
             this.isInTransition = true;
 
             this.enabled = true;
@@ -200,6 +202,7 @@ public class DRANETECTransition : MonoBehaviour
 
             this.currentTargetID = 1;
             this.currentTarget = TransitionList[currentTargetID - 1];
+            this.transitionTimeCounter = 0.0f;
             this.isInTransition = true;
 
             this.enabled = true;
@@ -245,9 +248,9 @@ public class DRANETECTransition : MonoBehaviour
     {
         if (TransitionList.Count > 0)
         {
-            // Play is ignored once currentTargetID has reached the end, so a finished sequence
-            // must be reset by Show or Hide before playing again.
-            if (currentTargetID < TransitionList.Count)
+            // Play is ignored only while the last entry is still running; a finished sequence, or
+            // one ended by Show or Hide, plays again from the first entry.
+            if (currentTargetID < TransitionList.Count || currentTransitionState == DRANETECTransitionStateEnum.NONE)
             {
                 this.completeCB = complete_cb;
                 this.currentTargetID = 0;
@@ -257,9 +260,9 @@ public class DRANETECTransition : MonoBehaviour
 
                 HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}] CurTargetIsNull:{3}", DateTime.UtcNow, GetType().Name,
                     MethodInfo.GetCurrentMethod().Name, (currentTarget == null)));
-                // Sets the counter from the current alpha; at alpha 1 it is 0, and at alpha 0.5 it
-                // is -1, so the fade takes longer before reaching full.
-                transitionTimeCounter = 1f - 1f / currentTarget.TargetUI.GetAlpha();
+                // Sets the counter from the current alpha, so the fade-in goes on from it: at alpha 0
+                // it starts from 0, and at alpha 1 it is already complete.
+                transitionTimeCounter = currentTarget.TargetUI.GetAlpha() * currentTarget.InTransitionTime;
                 
                 this.currentTransitionState = DRANETECTransitionStateEnum.FADE_IN;
                 this.isAutoPlay = true;
@@ -351,7 +354,7 @@ public class DRANETECTransition : MonoBehaviour
                         this.currentTargetID++;
                         this.currentTarget = TransitionList[currentTargetID-1];
                         // The next entry starts from its current alpha in the same way Play does.
-                        this.transitionTimeCounter = 1f - 1f / currentTarget.TargetUI.GetAlpha();
+                        this.transitionTimeCounter = currentTarget.TargetUI.GetAlpha() * currentTarget.InTransitionTime;
          
                         if (currentTarget == null)
                         {

@@ -223,22 +223,24 @@ public class SoundManager : SingletonNode<SoundManager> {
 			sound_id = this.slotKeyHandleList [handle_id];
 			bool is_different = false;
 			// A different clip under the same handle stops the old one and restarts the slot with
-			// the new clip, while the same clip that is already playing is left alone.
+			// the new clip, while the same clip that is still playing is left alone.
 			if (this.audioSourceList [sound_id].Source.clip != this.getUISoundClipData (clip_name).UIClip) {
 				is_different = true;
 				this.audioSourceList [sound_id].Source.Stop ();
 			}
 
 			// Passing the stored slot to Play keeps the handle bound to the same pool index
-			// instead of taking a new free one.
-			if (this.audioSourceList [sound_id].IsPausing || is_different) {
+			// instead of taking a new free one; a clip that has ended is played again there.
+			if (this.audioSourceList [sound_id].IsPausing || is_different || !this.audioSourceList [sound_id].Source.isPlaying) {
 				int slot_id = sound_id;
 				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, pitch, audio_type, slot_id);
 			}
 		}else {
 			sound_id = Play(getUISoundClipData(clip_name).UIClip, volume, loop, fade_in, pitch, audio_type);
-			// If Play found no free slot this stores -1, and Stop later ignores that index.
-			this.slotKeyHandleList[handle_id] = sound_id;
+			// If Play found no free slot the handle stays unbound, so its next call tries again.
+			if (sound_id >= 0) {
+				this.slotKeyHandleList[handle_id] = sound_id;
+			}
 		}
 
 	}
@@ -266,13 +268,15 @@ public class SoundManager : SingletonNode<SoundManager> {
 		int sound_id = -1;
 		if (this.slotKeyHandleList.ContainsKey (handle_id)) {
 			sound_id = this.slotKeyHandleList [handle_id];
-			if (this.audioSourceList [sound_id].IsPausing) {
+			if (this.audioSourceList [sound_id].IsPausing || !this.audioSourceList [sound_id].Source.isPlaying) {
 				int slot_id = sound_id;
 				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, 1.0f, SoundClipData.ClipType.BGM, slot_id);
 			}
 		}else {
 			sound_id = Play(getUISoundClipData(clip_name).UIClip, volume, loop, fade_in, 1.0f, SoundClipData.ClipType.BGM);
-			this.slotKeyHandleList[handle_id] = sound_id;
+			if (sound_id >= 0) {
+				this.slotKeyHandleList[handle_id] = sound_id;
+			}
 		}
 	}
 
@@ -347,6 +351,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 
 		if(idx >= 0) {
 			audioSourceList[idx].Source.enabled = true;
+			audioSourceList[idx].IsPausing = false;
 			audioSourceList[idx].Source.clip = clip;
 			audioSourceList[idx].Volume = volume;
 
@@ -667,9 +672,10 @@ public class SoundManager : SingletonNode<SoundManager> {
 		
 		float counter = 0;
 		
-		// Both global fades start from the BGM gain and apply it to SE as well, because SetVolume
-		// is called with NONE.
+		// Each type fades from its own gain, and both gains are put back when the fade ends, so
+		// sounds played later keep the user's volumes.
 		float cur_volume = currentBGMVolume; 
+		float cur_se_volume = currentSEVolume; 
 		
 		isFadding = true;
 		while (true)
@@ -677,9 +683,8 @@ public class SoundManager : SingletonNode<SoundManager> {
 			counter += TimeManagerScript.customDeltaTime;
 			float val = Mathf.Clamp(counter / sec, 0, 1);
 			
-			// Each step overwrites the stored gains, so after a fade-out both stay at zero until
-			// SetVolume or FadeIn changes them.
-			SetVolume(cur_volume * (1- val));					
+			SetVolume(cur_volume * (1- val), SoundClipData.ClipType.BGM);					
+			SetVolume(cur_se_volume * (1- val), SoundClipData.ClipType.SE);					
 
 			if (val == 1.0f) {
 				break;
@@ -688,6 +693,8 @@ public class SoundManager : SingletonNode<SoundManager> {
 			yield return null;
 		}
 		
+		currentBGMVolume = cur_volume;
+		currentSEVolume = cur_se_volume;
 		isFadding = false;
 		
 		if (complete_cb != null) {
@@ -702,6 +709,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 		float counter = 0;
 		
 		float cur_volume = currentBGMVolume; 
+		float cur_se_volume = currentSEVolume; 
 		
 		isFadding = true;
 		while (true)
@@ -709,7 +717,8 @@ public class SoundManager : SingletonNode<SoundManager> {
 			counter += TimeManagerScript.customDeltaTime;
 			float val = Mathf.Clamp(counter / sec, 0, 1);
 			
-			SetVolume(cur_volume * (val));					
+			SetVolume(cur_volume * (val), SoundClipData.ClipType.BGM);					
+			SetVolume(cur_se_volume * (val), SoundClipData.ClipType.SE);					
 
 			if (val == 1.0f) {
 				break;
@@ -730,9 +739,9 @@ public class SoundManager : SingletonNode<SoundManager> {
 
 		for(int i = 0; i < audioSourceList.Count; i++) {				
 			AudioSource source = audioSourceList[i].Source;
-			// A paused source has isPlaying false, so this can hand out a paused slot that is
-			// bound to a handle.
-			if(!source.isPlaying || !source.enabled) {
+			// A paused source has isPlaying false, so paused slots and slots still bound to a
+			// handle are kept for their owners.
+			if((!source.isPlaying || !source.enabled) && !audioSourceList[i].IsPausing && !slotKeyHandleList.ContainsValue(i)) {
 				return i;
 			}
 		}
@@ -750,7 +759,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 			//check if the audio is started &&
 			//check if the audio is not looping &&
 			//check if the audio is stopped.
-			if(slot.enabled && slot.clip != null && !slot.loop && !slot.isPlaying) {
+			if(slot.enabled && slot.clip != null && !slot.loop && !slot.isPlaying && !audioSourceList[i].IsPausing) {
 				slot.enabled = false;
 			}
 		}

@@ -54,8 +54,10 @@ public class SpriteAnimator : MonoBehaviour
 
         allowStart = true;
 
-        // Shows frame 0 at once, but idx, time and the loop position are not reset, so a replay
-        // continues from where it stopped.
+        // Shows frame 0 at once and starts its delay again, so a replay begins from the first
+        // frame.
+        idx = 0;
+        time = 0f;
         uiSprite.sprite2D = spriteList[0];
     }
 

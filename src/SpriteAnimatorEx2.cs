@@ -83,6 +83,11 @@ public class SpriteAnimatorEx2 : MonoBehaviour {
 		mIndex = 0;
 		time = 0f;
 		isPlaying = true;
+		// The first frame shows at once instead of the last frame of the previous run.
+		if(frames != null && frames.Length > 0)
+		{
+			SetSprite(0);
+		}
 	}
 		
 	// Update Method

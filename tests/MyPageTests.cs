@@ -78,6 +78,19 @@ public class MyPageTests
     }
 
     [Fact]
+    public void AnUnreadAnnouncementAnimatesTheTreasureBoxFromItsClosedFrame()
+    {
+        using (var game = new GameRun())
+        {
+            game.Do("frames 600");
+            Status.AddAnnounceCheckEntry(7);
+            SingletonNode<GameRoot>.Instance.SendInterStateMessage<GameMainState>("GoToMyPage");
+            Assert.Contains("selector treasureBoxAnimator: Closed", game.Do("frames 20\nshow"));
+            Assert.Contains("selector treasureBoxAnimator: Shining", game.Do("wait 0.5\nshow"));
+        }
+    }
+
+    [Fact]
     public void OthersMenuReachesSettingsTutorialAgreementAndTitle()
     {
         using (var game = Open("GoToMyPage"))

@@ -345,6 +345,31 @@ public class StageTests
     }
 
     [Fact]
+    public void EachIceAttackOfTheDemonLordSounds()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.CurrentArea = 8;
+            Status.CurrentStage = 6;
+            game.Do("click Area9\nframes 30\nclick Stage7\nframes 30\nclick StartButton\nframes 30\nback\nframes 30\nwait 4");
+            GameObject ice = ((LeaderBossScript)GamePlay.CurrentLeaderScript).bossScript.iceAttackPrefabs[0];
+            int attacks = 0, sounded = 0;
+            bool was_out = false;
+            Assert.True(Steer(game, FreeAlly, () =>
+            {
+                if (ice.activeSelf && !was_out)
+                {
+                    attacks++;
+                    sounded += Object.FindObjectsOfType<AudioSource>().Count(a => a.isPlaying && a.clip.name == "se_last_boss_ice");
+                }
+                was_out = ice.activeSelf;
+                return attacks == 2;
+            }));
+            Assert.Equal(2, sounded);
+        }
+    }
+
+    [Fact]
     public void AnIceSpikeDestroysTheEnemyOnItsCellAndAPooledEffectIsReusedAfterItsClip()
     {
         using (var game = OpenStageMap())
