@@ -260,9 +260,9 @@ public class DRANETECTransition : MonoBehaviour
 
                 HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}] CurTargetIsNull:{3}", DateTime.UtcNow, GetType().Name,
                     MethodInfo.GetCurrentMethod().Name, (currentTarget == null)));
-                // Sets the counter from the current alpha, so the fade-in goes on from it: at alpha 0
-                // it starts from 0, and at alpha 1 it is already complete.
-                transitionTimeCounter = currentTarget.TargetUI.GetAlpha() * currentTarget.InTransitionTime;
+                // Sets the counter from the current alpha; at alpha 1 it is 0, and at alpha 0.5 it
+                // is -1, so the fade takes longer before reaching full. At alpha 0 it starts from 0.
+                transitionTimeCounter = currentTarget.TargetUI.GetAlpha() > 0f ? 1f - 1f / currentTarget.TargetUI.GetAlpha() : 0f;
                 
                 this.currentTransitionState = DRANETECTransitionStateEnum.FADE_IN;
                 this.isAutoPlay = true;
@@ -354,7 +354,7 @@ public class DRANETECTransition : MonoBehaviour
                         this.currentTargetID++;
                         this.currentTarget = TransitionList[currentTargetID-1];
                         // The next entry starts from its current alpha in the same way Play does.
-                        this.transitionTimeCounter = currentTarget.TargetUI.GetAlpha() * currentTarget.InTransitionTime;
+                        this.transitionTimeCounter = currentTarget.TargetUI.GetAlpha() > 0f ? 1f - 1f / currentTarget.TargetUI.GetAlpha() : 0f;
          
                         if (currentTarget == null)
                         {
