@@ -433,13 +433,13 @@ public class FollowerScript : PartyMemberScript {
         var currentAllyScript = PartyMemberScript.tail.GetComponent<PartyMemberScript>();
         while (currentAllyScript.GetType().Equals(typeof(FollowerScript))) {
             FollowerScript currentFollowerScript = (FollowerScript)currentAllyScript;
-            currentAllyScript.IncreaseAnimatorSpeed(animatorSpeedDelta);
+            currentAllyScript.IncreaseAnimatorSpeed(-animatorSpeedDelta);
             currentAllyScript.movementSpeed -= speedDelta;
             currentAllyScript = currentFollowerScript.parentScript;
         }
 
         //LeaderScript
-        currentAllyScript.IncreaseAnimatorSpeed(animatorSpeedDelta);
+        currentAllyScript.IncreaseAnimatorSpeed(-animatorSpeedDelta);
         currentAllyScript.movementSpeed -= speedDelta;
         
     }

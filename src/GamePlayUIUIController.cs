@@ -82,16 +82,18 @@ public class GamePlayUIUIController : DRANETECController
     {
         curSelector.SetActive("InGameNotification");
         uiDataList[(int)UIStateEnum.INGAME_NOTIFICATION].LabelObjectList[0].text = "ポーションをつかった！";
-        // Each notice starts its own hide timer; an earlier timer still running can hide a newer
-        // notice before that notice's delay has passed.
-        StartCoroutine(hideInGameNotification(delay));
+        // Each notice restarts the hide timer, so an earlier timer cannot hide a newer notice
+        // before that notice's delay has passed.
+        StopCoroutine("hideInGameNotification");
+        StartCoroutine("hideInGameNotification", delay);
     }
 
     public void UpdateBomUsed(float delay = 2.0f)
     {
         curSelector.SetActive("InGameNotification");
         uiDataList[(int)UIStateEnum.INGAME_NOTIFICATION].LabelObjectList[0].text = "ばくだんをつかった！";
-        StartCoroutine(hideInGameNotification(delay));
+        StopCoroutine("hideInGameNotification");
+        StartCoroutine("hideInGameNotification", delay);
     }
 
 	public void UpdateFollowerGetStatus(CharacterAssetManager.CharacterNameEnum char_name, float delay = 2.0f)
@@ -101,7 +103,8 @@ public class GamePlayUIUIController : DRANETECController
         var char_data = SingletonNode<CharacterAssetManager>.Instance.GetCharSet(char_name);
         uiDataList[(int)UIStateEnum.INGAME_NOTIFICATION].LabelObjectList[0].text = char_data.Label + "がなかまになった！";
 
-        StartCoroutine(hideInGameNotification(delay));
+        StopCoroutine("hideInGameNotification");
+        StartCoroutine("hideInGameNotification", delay);
     }
 	
 	public void UpdateFollowerLostStatus(CharacterAssetManager.CharacterNameEnum char_name, float delay = 2.0f)
@@ -111,7 +114,8 @@ public class GamePlayUIUIController : DRANETECController
         var char_data = SingletonNode<CharacterAssetManager>.Instance.GetCharSet(char_name);
         uiDataList[(int)UIStateEnum.INGAME_NOTIFICATION].LabelObjectList[0].text = char_data.Label + "がたおれた！";
 
-        StartCoroutine(hideInGameNotification(delay));
+        StopCoroutine("hideInGameNotification");
+        StartCoroutine("hideInGameNotification", delay);
 	}
 
     IEnumerator hideInGameNotification(float delay)

@@ -72,18 +72,20 @@ public class ItemSpawnerScript : SingletonNode<ItemSpawnerScript>
         }
 
         // After this, the item is entry 0 when the roll is below bombSpawnProbability and entry 1
-        // otherwise.
-        CellCoordinate randomSpawnPoint = FloodFillAlgorithm(); // Experimental
+        // otherwise. With no free spot around the leader no item comes this time.
+        CellCoordinate? randomSpawnPoint = FloodFillAlgorithm(); // Experimental
 
         // Randomly determine what item to spawn
         int itemIndex = (Random.Range(0f, 1f) < bombSpawnProbability) ? 0 : 1;
 
         // Instantiate the item on the random grid spot
-        SingletonNode<PoolingManagerScript>.Instance.InstantiatePooledObject(spawnableItems[itemIndex].name,
-            PoolingManagerScript.ObjectType.ITEM_OBJECT,
-            new Vector2(randomSpawnPoint.xCoord, randomSpawnPoint.yCoord));
+        if (randomSpawnPoint.HasValue) {
+            SingletonNode<PoolingManagerScript>.Instance.InstantiatePooledObject(spawnableItems[itemIndex].name,
+                PoolingManagerScript.ObjectType.ITEM_OBJECT,
+                new Vector2(randomSpawnPoint.Value.xCoord, randomSpawnPoint.Value.yCoord));
 
-        SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.SE_ITEM_POP);
+            SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.SE_ITEM_POP);
+        }
         
         // Invoke this function again after a delay (if spawner is not turned off)
         if (isSpawning) {
@@ -94,7 +96,7 @@ public class ItemSpawnerScript : SingletonNode<ItemSpawnerScript>
         }
     }
 
-    CellCoordinate FloodFillAlgorithm() {
+    CellCoordinate? FloodFillAlgorithm() {
         // Get the offset from the top left corner of the board to the center of the leader's position
         int gridCenterX = (int)GamePlay.CurrentLeaderScript.nextGridPoint.x - 1; // HARD code for top left X start pos (processing the grid down right)
         int gridCenterY = -(int)GamePlay.CurrentLeaderScript.nextGridPoint.y - 1; // HARD code for top left Y start pos (processing the grid down right)
@@ -124,6 +126,7 @@ public class ItemSpawnerScript : SingletonNode<ItemSpawnerScript>
 
         if (processingQueue.Count == 0) {
             Debug.Log("Could not find an empty grid space to spawn item");
+            return null;
         }
 
         while (processingQueue.Count > 0) {

@@ -80,7 +80,7 @@ public class LeaderScript : PartyMemberScript
     protected void AddAllAlliesToTail()
     {
         // Begin with one before the last index to avoid adding the initial ally twice
-        for (int i = allySpawnerScript.generalAllies.Length - 2; i > 0; i--)
+        for (int i = allySpawnerScript.generalAllies.Length - 2; i >= 0; i--)
         {
             GameObject instantiated = SingletonNode<PoolingManagerScript>.Instance
                 .InstantiatePooledObject(allySpawnerScript.generalAllies[i].name, 

@@ -62,7 +62,7 @@ public class StageGamePlayNode : StateNode
     IEnumerator startGameLateProcess()
     {
         //  Update UI
-        cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
+        UIHelpers.UIData cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
 
         // Yields one frame at a time until the HUD prefab is loaded. The controller below is not
         // used before then.
@@ -191,12 +191,12 @@ public class StageGamePlayNode : StateNode
                         
                         // Resuming replays the countdown. The game stays paused and the pause
                         // button stays disabled until the countdown's callback runs.
-                        cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
+                        UIHelpers.UIData hud_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
 
-                        (cur_data.ControllerObject as GamePlayHudUIUIController).PlayCountDownAnimation(4, 4, () =>
+                        (hud_data.ControllerObject as GamePlayHudUIUIController).PlayCountDownAnimation(4, 4, () =>
                         {
-                            cur_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
-                            (cur_data.ControllerObject as GamePlayHudUIUIController).UpdatePauseButtonEnable(true);
+                            hud_data = (this.CurrentState as StageState).ListOfUI.GetUIData("Stage.GamePlayHudUI");
+                            (hud_data.ControllerObject as GamePlayHudUIUIController).UpdatePauseButtonEnable(true);
                             GameManagerScript.UnpauseGame();
                         });
 

@@ -240,6 +240,55 @@ public class StageTests
     }
 
     [Fact]
+    public void AnItemDueWhileThePotionTakesTheLeaderPastTheWallIsSkippedAndTheNextOneComes()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.AdjustUserItem(ShopItemListAsset.ItemIDEnum.POTION, 1);
+            game.Do("click Stage1\nframes 30\nclick PotionButton\nclick StartButton\nframes 30\nback\nframes 30");
+            // The first item is due 10 s after the start, not counting the countdown's pause.
+            float due = Time.time + 10f;
+            game.Do("wait 4");
+            LeaderScript leader = GamePlay.CurrentLeaderScript;
+            Assert.True(Steer(game, () => new Vector2(10, -10), () => Time.time >= due - 0.5f - (2 - leader.nextGridPoint.y) / leader.movementSpeed));
+            game.Do("swipe up");
+            while (Time.time < due + 0.1f)
+                game.Do("frames 1");
+            Assert.True(leader.nextGridPoint.y >= 2 && PartyMemberScript.isPartyInvincible);
+
+            Transform pool = SingletonNode<PoolingManagerScript>.Instance.transform;
+            game.Do("swipe down");
+            Assert.True(Steer(game, () => new Vector2(10, -10), () => Time.time > due + 16f || Object.FindObjectsOfType<ItemScript>().Any(i => i.transform.parent == pool)));
+            Assert.Contains(Object.FindObjectsOfType<ItemScript>(), i => i.transform.parent == pool);
+        }
+    }
+
+    [Fact]
+    public void AnAllyLostToAnEnemySlowsThePartyBackDown()
+    {
+        using (var game = OpenStageMap())
+        {
+            StartFirstStage(game);
+            LeaderScript leader = GamePlay.CurrentLeaderScript;
+            Animator animator = leader.GetComponent<Animator>();
+            float speed = leader.movementSpeed, animator_speed = animator.speed;
+            FollowerScript follower = null;
+            EnemyScript enemy = null;
+            Assert.True(Steer(game, FreeAlly, () => (follower = Object.FindObjectsOfType<FollowerScript>().FirstOrDefault(f => f.isFollowing)) != null));
+            Assert.True(animator.speed > animator_speed);
+            Assert.True(Steer(game, () => new Vector2(10, -10), () => (enemy = Object.FindObjectOfType<EnemyScript>()) != null && enemy.collider2D.enabled && follower.collider2D.enabled));
+
+            // The enemy runs into the ally at the party's tail.
+            enemy.transform.position = follower.transform.position;
+            game.Do("frames 2");
+            Assert.False(follower.gameObject.activeSelf);
+            Assert.Equal(3, Remaining);
+            Assert.Equal(speed, leader.movementSpeed, 3);
+            Assert.Equal(animator_speed, animator.speed, 3);
+        }
+    }
+
+    [Fact]
     public void TryAgainReplaysTheClearedStageAndBackRetiresToTheMap()
     {
         using (var game = OpenStageMap())
