@@ -159,8 +159,8 @@ public class AnnouncementListPopUpUIController : DRANETECController
 				ShowDetail(activeItemIDX);
 				break;
 			case UIStateEnum.LIST_STATE:
-				// In list view, paging wraps; LIST_STATE_LAST has no case here, so paging does
-				// nothing in that state.
+			case UIStateEnum.LIST_STATE_LAST:
+				// In list view, paging wraps.
 				if( activePage < totalPage - 1 )
 				{
 					activePage++;
@@ -188,6 +188,7 @@ public class AnnouncementListPopUpUIController : DRANETECController
 				ShowDetail(activeItemIDX);
 				break;
 			case UIStateEnum.LIST_STATE:
+			case UIStateEnum.LIST_STATE_LAST:
 				if( activePage > 0 )
 				{
 					activePage--;

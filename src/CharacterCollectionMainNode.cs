@@ -10,7 +10,10 @@ public class CharacterCollectionMainNode : StateNode
 		// The node reads its UI set from the owning state, so it only works under a
 		// CharacterCollectionState.
 		cur_data = (CurrentState as CharacterCollectionState).ListOfUI.GetUIData("CharacterCollection.Main");
-		cur_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.WindowLayer);
+		if(cur_data != null)
+		{
+			cur_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.WindowLayer);
+		}
 		// No view change happens when the controller did not load.
 		if(cur_data != null && cur_data.ControllerObject != null)
 		{
@@ -41,8 +44,7 @@ public class CharacterCollectionMainNode : StateNode
 						SingletonNode<GameRoot>.Instance.SendInterStateMessage<GameMainState>("GoToMyPage", null);
 						break;
 					case "ShowCharacterDetail":
-						// From here cur_data points at the popup until the next update restores
-						// the main entry.
+						// From here cur_data points at the popup until the end of this event.
 						cur_data = (CurrentState as CharacterCollectionState).ListOfUI.GetUIData("CharacterCollection.CharacterDetailPopUp");
 						// Prefabs load only once and stay loaded for later detail requests.
 						if(!cur_data.IsLoaded)
@@ -57,6 +59,9 @@ public class CharacterCollectionMainNode : StateNode
 						break;
 						
 				}
+				// The popup case above replaces cur_data, so the main entry is looked up
+				// again before the next event is drained.
+				cur_data = (CurrentState as CharacterCollectionState).ListOfUI.GetUIData("CharacterCollection.Main");
 			}
 		}
 	}

@@ -43,6 +43,7 @@ public class GameMainLoopNode : StateNode {
 
         //disabling delegate
         GPGManager.authenticationSucceededEvent -= authenticationSucceededEvent;
+        GPGManager.authenticationFailedEvent -= authenticationFailedEvent;
 
         // The trophy status is pushed only after sign-in, since it needs the authenticated
         // session.
@@ -58,6 +59,7 @@ public class GameMainLoopNode : StateNode {
 
     void authenticationFailedEvent(string error){
         //disabling delegate
+        GPGManager.authenticationSucceededEvent -= authenticationSucceededEvent;
         GPGManager.authenticationFailedEvent -= authenticationFailedEvent;
 
         HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]Error:{3}", DateTime.UtcNow, this.GetType().Name, MethodBase.GetCurrentMethod().Name, error));
@@ -744,7 +746,7 @@ public class GameMainLoopNode : StateNode {
             if (cur_data != null) {
                 cur_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.NotificationLayer);
                 ((SharedTextPopUpUIController)cur_data.ControllerObject).TitleText = (string)ui_controller.GetUIParameter(DataRestoreWindowUIController.UIParameterListEnum.DataRestoreErrorTitle);
-                ((SharedTextPopUpUIController)cur_data.ControllerObject).DetailText = SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_EMPTY_FIELD_TEXT, GameTextAsset.LocalizationTargetEnum.JP);
+                ((SharedTextPopUpUIController)cur_data.ControllerObject).DetailText = SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_WRONG_PASSWORD, GameTextAsset.LocalizationTargetEnum.JP);
                 SingletonNode<ViewManager>.Instance.ShowPopUp(cur_data.ControllerObject);
             }
             

@@ -48,11 +48,12 @@ public class HudMainGroupUIController : DRANETECController
         
 		UpdatePlayServiceButton();
 		
-		// The sign-out handler is subscribed once per instance and is never removed.
+		// The sign-out handler is subscribed once per instance and removed when it is destroyed.
 		if(!handlerRegistered){
 			handlerRegistered = true;
-			GPGManager.userSignedOutEvent += ()=>{
-				UpdatePlayServiceButton();
+			GPGManager.userSignedOutEvent += UpdatePlayServiceButton;
+			OnDestroyCB += ()=>{
+				GPGManager.userSignedOutEvent -= UpdatePlayServiceButton;
 			};
 		}
     }

@@ -23,9 +23,8 @@ public class HudMainGroupUIEvent : DRANETECEventReceiver
 	}
 	
 	/// <summary>
-	/// Subscribes both handlers before calling authenticate. Each handler removes only itself, so
-	/// after a failure the success handler stays subscribed, and a later login attempt adds it
-	/// again.
+	/// Subscribes both handlers before calling authenticate. Whichever handler runs removes both,
+	/// so a later login attempt starts with neither subscribed.
 	/// </summary>
 	public void LoginGooglePlus()
 	{
@@ -37,11 +36,13 @@ public class HudMainGroupUIEvent : DRANETECEventReceiver
 	void authenticationSucceededEvent(string param)
 	{
 		GPGManager.authenticationSucceededEvent -= authenticationSucceededEvent;
+		GPGManager.authenticationFailedEvent -= authenticationFailedEvent;
 		(DefaultController as HudMainGroupUIController).UpdatePlayServiceButton();
 	}
 	
 	void authenticationFailedEvent(string error)
 	{
+		GPGManager.authenticationSucceededEvent -= authenticationSucceededEvent;
 		GPGManager.authenticationFailedEvent -= authenticationFailedEvent;
         HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]Error:{3}", DateTime.UtcNow, GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name, error));
         (DefaultController as HudMainGroupUIController).UpdatePlayServiceButton();

@@ -47,13 +47,13 @@ public class MyPageMainNode : StateNode
 	public override void Update()
 	{
 		// cur_data is shared by every block below and reassigned inside cases, so each block looks
-		// its UI data up again before polling.
+		// its UI data up again before polling and again after each event.
 		cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.OthersMenuPopUp");
 		if (cur_data != null)
 		{
 			UIHelpers.UIEventData event_data;
 			// Event draining stops only when the queue is empty; a case that reassigns cur_data
-			// changes which controller the next loop test polls.
+			// points it back at this popup before the next loop test polls.
 			while (SingletonNode<ViewManager>.Instance.GetEventData(cur_data.ControllerObject, out event_data))
 			{
 				switch (event_data.EventName)
@@ -122,6 +122,7 @@ public class MyPageMainNode : StateNode
 						break;
 
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.OthersMenuPopUp");
 			}
 		}
 
@@ -145,6 +146,7 @@ public class MyPageMainNode : StateNode
 					default:
 						break;
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.SettingsPopUp");
 			}
 		}
 
@@ -171,6 +173,7 @@ public class MyPageMainNode : StateNode
 					default:
 						break;
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.InquiryPopUp");
 			}
 		}
 
@@ -217,6 +220,7 @@ public class MyPageMainNode : StateNode
 					default:
 						break;
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.DataRestorePopUp");
 			}
 		}
 
@@ -279,6 +283,7 @@ public class MyPageMainNode : StateNode
 					default:
 						break;
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.AnnouncementListPopUp");
 			}
 		}
 
@@ -374,6 +379,7 @@ public class MyPageMainNode : StateNode
 					default:
 						break;
 				}
+				cur_data = (this.CurrentState as MyPageState).ListOfUI.GetUIData("MyPage.Main");
 			}
 		}
 	}

@@ -38,8 +38,8 @@ public class MyPageScreenUIController : DRANETECController
     }
     private CharacterData mainHeroChar = null;
     /// <summary>
-    /// Holds the villager indices already used this session, so MEMBER slots get distinct
-    /// characters.
+    /// Holds the villager indices already used in this showing of the screen, so MEMBER slots get
+    /// distinct characters.
     /// </summary>
     private List<int> randomMemberList;
 
@@ -51,8 +51,8 @@ public class MyPageScreenUIController : DRANETECController
 
     private void Awake()
     {
-        // The list is created once and never cleared, so villagers chosen by an earlier UpdateUI
-        // stay excluded on later calls.
+        // The list is created once and cleared at each UpdateUI, so only the villagers chosen for
+        // the same showing are excluded.
         randomMemberList = new List<int>();
     }
 
@@ -67,6 +67,7 @@ public class MyPageScreenUIController : DRANETECController
         GameRoot gr = SingletonNode<GameRoot>.Instance;
         gr.ShowAdds();
 		SingletonNode<SoundManager>.Instance.PlayUIClip("MyPage_BGM",SoundManager.UISoundClipEnum.BGM_MYPAGE ,0,true ,1 ,1 ,SoundClipData.ClipType.BGM);
+        randomMemberList.Clear();
         for (int i = 0; i < charList.Count; i++)
         {
             var swc = charList[i].CharacterSwitcher;

@@ -168,16 +168,16 @@ public class ScenarioManager : SingletonNode<ScenarioManager> {
 			// Grab the character id
 			new_scenario_data.CharacterID = int.Parse(m.Groups["char_id"].Value);
 			// Get the target position
-			float tpos_x = float.Parse(m.Groups["pos_x"].Value);
-			float tpos_y = float.Parse(m.Groups["pos_y"].Value);
-			float tpos_z = float.Parse(m.Groups["pos_z"].Value);
+			float tpos_x = float.Parse(m.Groups["pos_x"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			float tpos_y = float.Parse(m.Groups["pos_y"].Value, System.Globalization.CultureInfo.InvariantCulture);
+			float tpos_z = float.Parse(m.Groups["pos_z"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			new_scenario_data.TargetPosition = new Vector3(tpos_x, tpos_y, tpos_z);
 			// Get the Target Id
 			new_scenario_data.TargetID = int.Parse(m.Groups["target_id"].Value);
 			// Get the overriding speed
 			if(m.Groups["override_speed"].Value != string.Empty){
 				// Left at 0 when no override speed is given.
-				new_scenario_data.OverrideSpeed = float.Parse(m.Groups["override_speed"].Value);
+				new_scenario_data.OverrideSpeed = float.Parse(m.Groups["override_speed"].Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			// Pass the text data on
 			new_scenario_data.TextData = m.Groups["text_data"].Value;

@@ -112,9 +112,9 @@ public class ShopWindowUIController : DRANETECController {
 			}
 			else {
 				messageText.text += ch;
-				// Because this is an OR, typing keeps its sound and waits unless both
-				// bypassAnimation and forceQuit are set.
-				if (!bypassAnimation || !forceQuit ) {					
+				// Typing keeps its sound and waits only while neither a tap (bypassAnimation) nor
+				// quitting (forceQuit) has cut the line short.
+				if (!bypassAnimation && !forceQuit ) {					
 					SingletonNode<SoundManager>.Instance.PlayUIClip(SoundManager.UISoundClipEnum.TEXT_TYPING);			
 					switch (ch) {
 					case ',':

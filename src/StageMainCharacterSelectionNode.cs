@@ -87,8 +87,13 @@ public class StageMainCharacterSelectionNode : StateNode
 						SingletonNode<SoundManager>.Instance.StopUIClip("StageSelect_BGM", 0.0f);
 						
 						// The index of the highlighted character is used to look up the user's
-						// character list, so it has to stay within that list's range.
-						SingletonNode<UserStatusManager>.Instance.SetMainCharacter((CharacterAssetManager.CharacterNameEnum)SingletonNode<UserStatusManager>.Instance.UserCharacterList[(cur_data.ControllerObject as StageScreenUIController).CurrentActiveCharSelectionIdx]);
+						// character list, so it has to stay within that list's range. On area 8,
+						// stage 6, the selection leaves character 1 out, so from there on the
+						// owned list is one place further.
+						int char_idx = (cur_data.ControllerObject as StageScreenUIController).CurrentActiveCharSelectionIdx;
+						if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) <= char_idx)
+							char_idx++;
+						SingletonNode<UserStatusManager>.Instance.SetMainCharacter((CharacterAssetManager.CharacterNameEnum)SingletonNode<UserStatusManager>.Instance.UserCharacterList[char_idx]);
 						
 						// On the first play the tutorial is shown and the flag is set right away,
 						// so it appears only once; later plays go straight to play.

@@ -151,6 +151,10 @@ public class StageScreenUIController : DRANETECController
 		cloudManager.Stop();
 		activeMainCharacter = (int)SingletonNode<UserStatusManager>.Instance.GetMainCharacter();
 		CurrentActiveCharSelectionIdx = SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(activeMainCharacter);
+		// On area 8, stage 6, populateCharacterSelection leaves character 1 out, so a main character
+		// listed after it sits one place earlier in the selection.
+		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) < CurrentActiveCharSelectionIdx)
+			CurrentActiveCharSelectionIdx--;
 		// The route to the eighth area is shown once the saved area index reaches 7.
 		if(SingletonNode<UserStatusManager>.Instance.CurrentArea >= 7)
 			overviewArea8Route.gameObject.SetActive(true);
@@ -160,7 +164,7 @@ public class StageScreenUIController : DRANETECController
 		switch(CurrentUIState){
 			case UIStateEnum.GAME_START_STATE:
 				//hibana can't be selected on the final stage, fall back to the default character
-				if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList[CurrentActiveCharSelectionIdx] == 1){
+				if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && activeMainCharacter == 1){
 					// If character 0 is not owned, IndexOf returns -1 and the selection index
 					// becomes invalid.
 					CurrentActiveCharSelectionIdx = SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(0);
@@ -681,7 +685,7 @@ public class StageScreenUIController : DRANETECController
 		    	worldMapIconList[i].AreaCollider.enabled = true;
 			}       
 			else {
-		    	worldMapIconList[i].AreaLockIcon.gameObject.SetActive (false);
+		    	worldMapIconList[i].AreaLockIcon.gameObject.SetActive (true);
 		    	worldMapIconList[i].AreaCollider.enabled = false;
 			}
 	    }

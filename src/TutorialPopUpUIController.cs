@@ -34,8 +34,7 @@ public class TutorialPopUpUIController : DRANETECController
     private UI2DSprite targetBackground;
 
     /// <summary>
-    /// curPage is never reset here, so opening a different tutorial keeps the old page number for
-    /// the buttons and the next page step.
+    /// UpdateUI sets it back to 0, so each opening of a tutorial starts on its first page.
     /// </summary>
     private int curPage;
 
@@ -61,6 +60,7 @@ public class TutorialPopUpUIController : DRANETECController
         bgSelector.SetActive(TutorialIndex.ToString());
 
         //Tutorial Eventually has Image so we just put the first image from the list to it
+        curPage = 0;
         targetBackground.sprite2D = tutorialList[(int)TutorialIndex].SpriteList[0];
 
         updateButton();

@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using Player;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +55,35 @@ public class MyPageTests
             string shown = game.Do("click StartButton\nframes 30\nshow");
             Assert.DoesNotContain("[Title.StoryWindow]", shown);
             Assert.Contains("MyPageScreenUIController [MyPage.Main]", shown);
+        }
+    }
+
+    [Fact]
+    public void TheStoryReadsItsDotDecimalNumbersWhereTheLocaleWritesAComma()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "story-data-" + System.Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(Program.FindDataPath(), "*", SearchOption.AllDirectories))
+        {
+            string copy = data + file.Substring(Program.FindDataPath().Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        File.WriteAllText(Path.Combine(data, "scenario", "opening.txt"), "[CV:100:(0.5,-1.5,0):0:2.5]{Hero, monsters have carried the villagers off.}\n[ED:0:(0,0,0):0:]\n");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            using (var game = Open("GoToTitle"))
+            {
+                Assert.Contains("Text: Hero, monsters have carried the villagers off.", game.Do("click StartButton\nframes 30\nshow"));
+                Assert.Contains("StageScreenUIController [Stage.Main]", game.Do("click NextButton\nframes 60\nshow"));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", null);
         }
     }
 

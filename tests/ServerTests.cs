@@ -85,6 +85,14 @@ public class ServerTests
             Assert.Contains("detailLabel: Placeholder text of announcement 1 ", shown);
             Assert.Contains("state=LIST_STATE", game.Do("back\nframes 2\nshow"));
             Assert.Contains("MenuPopUpUIController [", game.Do("back\nframes 2\nshow"));
+
+            game.Do("back\nframes 2");
+            SingletonNode<GameRoot>.Instance.SendInterStateMessage<GameMainState>("GoToMyPage");
+            game.Do("frames 30\ncall MyPageScreenUIEvent.ToAnnounceButtonClick\nwait 1");
+            shown = game.Do("click NextPageButton\nframes 2\nshow");
+            Assert.Contains("state=LIST_STATE_LAST", shown);
+            Assert.Equal(2, Regex.Matches(shown, "TitleLabel: Announcement").Count);
+            Assert.Contains("TitleLabel: Announcement 7", game.Do("click PrevPageButton\nframes 2\nshow"));
         }
     }
 

@@ -345,6 +345,23 @@ public class StageTests
     }
 
     [Fact]
+    public void TheFinalStageLeavesCharacterOneOutOfTheSelectionAndStartsWithTheMainCharacterShown()
+    {
+        using (var game = OpenStageMap())
+        {
+            Status.CurrentArea = 8;
+            Status.CurrentStage = 6;
+            Status.AddCharacterList(CharacterAssetManager.CharacterNameEnum.MEISA);
+            Status.AddCharacterList(CharacterAssetManager.CharacterNameEnum.RIZA);
+            Status.AddCharacterList(CharacterAssetManager.CharacterNameEnum.BEN);
+            Status.SetMainCharacter(CharacterAssetManager.CharacterNameEnum.RIZA);
+            Assert.Contains("StartGameCharacterNameText: Riza", game.Do("click Area9\nframes 30\nclick Stage7\nframes 30\nshow"));
+            game.Do("click StartButton\nframes 30");
+            Assert.Equal(CharacterAssetManager.CharacterNameEnum.RIZA, Status.GetMainCharacter());
+        }
+    }
+
+    [Fact]
     public void AnIceSpikeDestroysTheEnemyOnItsCellAndAPooledEffectIsReusedAfterItsClip()
     {
         using (var game = OpenStageMap())
