@@ -20,8 +20,6 @@ public class StageController : MonoBehaviour {
     [SerializeField]
     public bool SpecialLock = false;
 
-    static private Dictionary<string, int> km = null;
-
     //##ロック機能
     public void SetLock(int idx, bool val, bool animate_flag = false) {
         if (this.SpecialLock)
