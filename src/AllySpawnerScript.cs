@@ -69,7 +69,7 @@ public class AllySpawnerScript : MonoBehaviour {
 			}
 			// Two reward indices share one slot after the first three: 0 or 1 gives 3, 2 or 3
 			// gives 4, 5 gives 5.
-			int charIndex = (int)(rewardedCharInd / 2) + 3; // finding corresponding index in array 'generalAllies'
+			int charIndex = rewardedCharInd / 2 + 3; // finding corresponding index in array 'generalAllies'
 			// Slots past the end of generalAllies are left unflagged.
 			if (charIndex < generalAllies.Length) {
 				generalAlliesSpawnFlags[charIndex] = true;

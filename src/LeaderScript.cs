@@ -156,7 +156,7 @@ public class LeaderScript : PartyMemberScript
     void OnDrawGizmos()
     {
         Gizmos.color = Color.blue;
-        Gizmos.DrawWireSphere((Vector2)nextGridPoint, 0.2f);
+        Gizmos.DrawWireSphere(nextGridPoint, 0.2f);
 
         if (Application.isPlaying)
         {
@@ -165,13 +165,13 @@ public class LeaderScript : PartyMemberScript
                 Vector2 touchStartWorldPoint = camera.ScreenToWorldPoint(touchStartPoint), 
                         currentTouchWorldPoint = camera.ScreenToWorldPoint(currentTouchPoint);
                 Gizmos.color = Color.black;
-                Gizmos.DrawWireSphere((Vector2)touchStartWorldPoint, 0.2f);
+                Gizmos.DrawWireSphere(touchStartWorldPoint, 0.2f);
 
                 Gizmos.color = Color.magenta;
-                Gizmos.DrawLine((Vector2)touchStartWorldPoint, (Vector2)currentTouchWorldPoint);
+                Gizmos.DrawLine(touchStartWorldPoint, currentTouchWorldPoint);
 
                 Gizmos.color = Color.red;
-                Gizmos.DrawWireSphere((Vector2)currentTouchWorldPoint, 0.2f);
+                Gizmos.DrawWireSphere(currentTouchWorldPoint, 0.2f);
             }
         }
     }

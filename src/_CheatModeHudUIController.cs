@@ -41,7 +41,7 @@ public class _CheatModeHudUIController : DRANETECController
                                   DateTime.UtcNow,
                                   GetType().Name,
                                   System.Reflection.MethodBase.GetCurrentMethod().Name),
-                             (int)HelperTools.LogLevel.Debug);
+                             HelperTools.LogLevel.Debug);
 
         // Stored area and stage are 0-based but shown 1-based, so 0 is shown as "1".
         uiCurrentArea.text=(SingletonNode<UserStatusManager>.Instance.CurrentArea+1).ToString();
