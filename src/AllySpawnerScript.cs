@@ -99,12 +99,12 @@ public class AllySpawnerScript : MonoBehaviour {
 	public void UpdateRemainingAlliesUI()
 	{
 		// message param. 
-		var ruukuparam = new Dictionary<string,object>();
-		ruukuparam["key"] = "Update.RemainingCharacter.Count";
-		ruukuparam["value"] = numberOfAlliesRemaining;
+		var param = new Dictionary<string,object>();
+		param["key"] = "Update.RemainingCharacter.Count";
+		param["value"] = numberOfAlliesRemaining;
 
 
-		GameRoot.Instance.SendInterStateMessage<StageState>("UpdateGamePlayUI", ruukuparam);
+		GameRoot.Instance.SendInterStateMessage<StageState>("UpdateGamePlayUI", param);
 
 	}
 
