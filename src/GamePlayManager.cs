@@ -400,9 +400,9 @@ public class GamePlayManager : SingletonNode<GamePlayManager> {
 		SingletonNode<PoolingManagerScript>.Instance.ResetAllPooledObjects();
 
 		// 1. Remove All GamePlayViews
-		DRANETECController[] ccc_arr = SingletonNode<ViewManager>.Instance.GamePlayUILayer.GetComponentsInChildren<DRANETECController>();
-		foreach(DRANETECController ccc in ccc_arr){
-			SingletonNode<ViewManager>.Instance.RemoveView(ccc, null);
+		DRANETECController[] controller_arr = SingletonNode<ViewManager>.Instance.GamePlayUILayer.GetComponentsInChildren<DRANETECController>();
+		foreach(DRANETECController controller in controller_arr){
+			SingletonNode<ViewManager>.Instance.RemoveView(controller, null);
 		}
 
 		// 2. Deactivate All GameObjects
