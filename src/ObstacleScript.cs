@@ -7,10 +7,10 @@ public class ObstacleScript : MonoBehaviour
     {
         // Uses the same world-to-grid mapping as the leader. It assumes obstacles sit inside the
         // 19 by 18 grid, since there is no bounds check.
-        int oldArrayX = (int)transform.position.x - 1;
-        int oldArrayY = -(int)transform.position.y - 1;
+        int arrayX = (int)transform.position.x - 1;
+        int arrayY = -(int)transform.position.y - 1;
 
-        GameManagerScript.grid[oldArrayY, oldArrayX].obstacle = 1;
+        GameManagerScript.grid[arrayY, arrayX].obstacle = 1;
     }
 
     void OnDrawGizmos()
