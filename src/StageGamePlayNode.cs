@@ -433,14 +433,14 @@ public class StageGamePlayNode : StateNode
         //  Calculate_Next Stage
         if ((stage_id == 5) && (area_id < 8))
         {            
-            SingletonNode<UserStatusManager>.Instance.UpdateSnsTrophy((StageSettingsAsset.TrophyIDEnum)(2 + area_id), true);
+            SingletonNode<UserStatusManager>.Instance.UpdateSnsTrophy(StageSettingsAsset.TrophyIDEnum.CLEAR_AREA1 + area_id, true);
             stage_id                = 0;            
             area_id                += 1;
             new_area_clear = true;
         }
         else if ((stage_id == 6) && (area_id == 8))
         {
-            SingletonNode<UserStatusManager>.Instance.UpdateSnsTrophy((StageSettingsAsset.TrophyIDEnum)(2 + area_id), true);
+            SingletonNode<UserStatusManager>.Instance.UpdateSnsTrophy(StageSettingsAsset.TrophyIDEnum.CLEAR_AREA1 + area_id, true);
             new_area_clear = true;            
         }
         else
