@@ -75,11 +75,11 @@ public class StageGamePlayNode : StateNode
 
         // The BGM index follows the area: for example, area 2 gives index 9. On stages 2
         // and 5 the index is 8 in every area except area 8.
-        int sound_index = 7 + (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID);
+        int sound_index = (int)SoundManager.UISoundClipEnum.BGM_AREA01 + (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID);
         if ((SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 2) || (SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 5))
         {
             if (SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID != 8)
-                sound_index = 8;                                            
+                sound_index = (int)SoundManager.UISoundClipEnum.BGM_AREA02;                                            
         }
 
         if (!is_user_retrying)
