@@ -418,11 +418,9 @@ public class EnemyScript : LeaderScript
 
     void SelectDirectionPersistant()
     {
-        int directionInt = (int)currentDirection;
-
-        switch (directionInt)
+        switch (currentDirection)
         {
-            case 0:
+            case Direction.UP:
                 // Keeps heading unless the next cell is at the edge or blocked; only then a random
                 // direction is picked.
                 if (!(nextGridPoint.y == minGridY ||
@@ -432,7 +430,7 @@ public class EnemyScript : LeaderScript
                     return;
                 }
                 break;
-            case 1:
+            case Direction.DOWN:
                 if (!(nextGridPoint.y == maxGridY ||
                     GameManagerScript.grid[-(int)nextGridPoint.y + 1 - 1,
                     (int)nextGridPoint.x - 1].SumEntitiesAvoidedByEnemy() != 0))
@@ -440,7 +438,7 @@ public class EnemyScript : LeaderScript
                     return;
                 }
                 break;
-            case 2:
+            case Direction.LEFT:
                 if (!(nextGridPoint.x == minGridX ||
                     GameManagerScript.grid[-(int)nextGridPoint.y - 1,
                     (int)nextGridPoint.x - 1 - 1].SumEntitiesAvoidedByEnemy() != 0))
@@ -448,7 +446,7 @@ public class EnemyScript : LeaderScript
                     return;
                 }
                 break;
-            case 3:
+            case Direction.RIGHT:
                 if (!(nextGridPoint.x == maxGridX ||
                     GameManagerScript.grid[-(int)nextGridPoint.y - 1,
                     (int)nextGridPoint.x + 1 - 1].SumEntitiesAvoidedByEnemy() != 0))
