@@ -69,7 +69,7 @@ public class AllySpawnerScript : MonoBehaviour {
 			}
 			// Two reward indices share one slot after the first three: 0 or 1 gives 3, 2 or 3
 			// gives 4, 5 gives 5.
-			int charIndex = (int)(rewardedCharInd / 2) + 3; // finding corresponding index in array 'generalAllies'
+			int charIndex = rewardedCharInd / 2 + 3; // finding corresponding index in array 'generalAllies'
 			// Slots past the end of generalAllies are left unflagged.
 			if (charIndex < generalAllies.Length) {
 				generalAlliesSpawnFlags[charIndex] = true;
@@ -99,12 +99,12 @@ public class AllySpawnerScript : MonoBehaviour {
 	public void UpdateRemainingAlliesUI()
 	{
 		// message param. 
-		var ruukuparam = new Dictionary<string,object>();
-		ruukuparam["key"] = "Update.RemainingCharacter.Count";
-		ruukuparam["value"] = numberOfAlliesRemaining;
+		var param = new Dictionary<string,object>();
+		param["key"] = "Update.RemainingCharacter.Count";
+		param["value"] = numberOfAlliesRemaining;
 
 
-		GameRoot.Instance.SendInterStateMessage<StageState>("UpdateGamePlayUI", ruukuparam);
+		GameRoot.Instance.SendInterStateMessage<StageState>("UpdateGamePlayUI", param);
 
 	}
 
