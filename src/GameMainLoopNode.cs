@@ -190,7 +190,7 @@ public class GameMainLoopNode : StateNode {
         // The persisted "TitleFlowState" int picks the first-launch step; an unset key reads as 0
         // only if Read<int> returns default, which would map to FIRST_INIT. Values outside the
         // enum match no case and show nothing.
-        FirstInstallWindowTitleStateEnum first_install_state = (FirstInstallWindowTitleStateEnum)((int)SingletonNode<DataStorageManager>.Instance.Read<int>("TitleFlowState"));
+        FirstInstallWindowTitleStateEnum first_install_state = (FirstInstallWindowTitleStateEnum)SingletonNode<DataStorageManager>.Instance.Read<int>("TitleFlowState");
         
         switch (first_install_state){
                 
@@ -733,7 +733,7 @@ public class GameMainLoopNode : StateNode {
             cur_data =(CurrentState as GameMainState).ListOfUI.GetUIData("GameMain.NotificationPopUp");
             if (cur_data != null) {
                 cur_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.NotificationLayer);
-                ((SharedTextPopUpUIController)cur_data.ControllerObject).TitleText = (string)ui_controller.GetUIParameter(DataRestoreWindowUIController.UIParameterListEnum.DataRestoreErrorTitle);
+                ((SharedTextPopUpUIController)cur_data.ControllerObject).TitleText = ui_controller.GetUIParameter(DataRestoreWindowUIController.UIParameterListEnum.DataRestoreErrorTitle);
                 ((SharedTextPopUpUIController)cur_data.ControllerObject).DetailText = SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_EMPTY_FIELD_TEXT, GameTextAsset.LocalizationTargetEnum.JP);
                 SingletonNode<ViewManager>.Instance.ShowPopUp(cur_data.ControllerObject);
             }
@@ -745,7 +745,7 @@ public class GameMainLoopNode : StateNode {
             cur_data = (CurrentState as GameMainState).ListOfUI.GetUIData("GameMain.NotificationPopUp");
             if (cur_data != null) {
                 cur_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.NotificationLayer);
-                ((SharedTextPopUpUIController)cur_data.ControllerObject).TitleText = (string)ui_controller.GetUIParameter(DataRestoreWindowUIController.UIParameterListEnum.DataRestoreErrorTitle);
+                ((SharedTextPopUpUIController)cur_data.ControllerObject).TitleText = ui_controller.GetUIParameter(DataRestoreWindowUIController.UIParameterListEnum.DataRestoreErrorTitle);
                 ((SharedTextPopUpUIController)cur_data.ControllerObject).DetailText = SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_WRONG_PASSWORD, GameTextAsset.LocalizationTargetEnum.JP);
                 SingletonNode<ViewManager>.Instance.ShowPopUp(cur_data.ControllerObject);
             }

@@ -199,7 +199,7 @@ public class StageScreenUIController : DRANETECController
 					else if(stageClearData.TrophyList[i] == 1000)
 						gameStartTrophySelector[i].SetActive("E");
 					else
-						gameStartTrophySelector[i].SetActive(((char) ((int)stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
+						gameStartTrophySelector[i].SetActive(((char) (stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
 					}
 					
 				// MaxPlayedTime is truncated to whole seconds. Only Minutes and Seconds are
@@ -269,7 +269,7 @@ public class StageScreenUIController : DRANETECController
 					else if(stageClearData.TrophyList[i] == 1000)
 						gameClearTrophySelector[i].SetActive("E");
 					else
-						gameClearTrophySelector[i].SetActive(((char) ((int)stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
+						gameClearTrophySelector[i].SetActive(((char) (stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
 				}
 
 				// The best time in seconds becomes ticks on DateTime's zero date, so "mm:ss"
