@@ -159,8 +159,7 @@ public class MyPageScreenUIController : DRANETECController
     /// </summary>
     public CharacterData GetCharData(CGAnimCharacterSwitcher acs)
     {
-        var data = charList.Find(x => (x.CharacterSwitcher == acs));
-        return data; 
+        return charList.Find(x => (x.CharacterSwitcher == acs));
     }
 
 
