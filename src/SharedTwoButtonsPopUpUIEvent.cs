@@ -24,7 +24,7 @@ public class SharedTwoButtonsPopUpUIEvent : DRANETECEventReceiver
 
 		if((DefaultController as SharedTwoButtonsPopUpUIController).CallBack != null)
 		{
-			(DefaultController as SharedTwoButtonsPopUpUIController).CallBack(0); 
+			(DefaultController as SharedTwoButtonsPopUpUIController).CallBack((int)SharedTwoButtonsPopUpUIController.ButtonTypeEnum.NO_OR_CANCEL); 
 		}
 	}
 
@@ -47,7 +47,7 @@ public class SharedTwoButtonsPopUpUIEvent : DRANETECEventReceiver
 		
 		if((DefaultController as SharedTwoButtonsPopUpUIController).CallBack != null)
 		{
-			(DefaultController as SharedTwoButtonsPopUpUIController).CallBack(1);
+			(DefaultController as SharedTwoButtonsPopUpUIController).CallBack((int)SharedTwoButtonsPopUpUIController.ButtonTypeEnum.OK_OR_YES);
 		}
 	}
 	public override void ReceivedEvent(string key, object data, params object[] args)
