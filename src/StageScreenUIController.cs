@@ -194,9 +194,9 @@ public class StageScreenUIController : DRANETECController
 				// The loop is bounded by TrophyList.Length, so gameStartTrophySelector needs at
 				// least that many entries or indexing throws.
 				for(int i =0; i < stageClearData.TrophyList.Length;i++){
-					if(stageClearData.TrophyList[i] == 0)
+					if(stageClearData.TrophyList[i] == (int)StageSettingsAsset.GameTrophyEnum.NONE)
 						gameStartTrophySelector[i].SetActive("OFF");
-					else if(stageClearData.TrophyList[i] == 1000)
+					else if(stageClearData.TrophyList[i] == (int)StageSettingsAsset.GameTrophyEnum.BE_LUCKY_NEXT_TIME)
 						gameStartTrophySelector[i].SetActive("E");
 					else
 						gameStartTrophySelector[i].SetActive(((char) (stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
@@ -264,9 +264,9 @@ public class StageScreenUIController : DRANETECController
 
 				stageClearData = SingletonNode<UserStatusManager>.Instance.GetLastPlayedStageClearData();
 				for(int i =0; i < stageClearData.TrophyList.Length;i++){
-					if(stageClearData.TrophyList[i] == 0)
+					if(stageClearData.TrophyList[i] == (int)StageSettingsAsset.GameTrophyEnum.NONE)
 						gameClearTrophySelector[i].SetActive("OFF");
-					else if(stageClearData.TrophyList[i] == 1000)
+					else if(stageClearData.TrophyList[i] == (int)StageSettingsAsset.GameTrophyEnum.BE_LUCKY_NEXT_TIME)
 						gameClearTrophySelector[i].SetActive("E");
 					else
 						gameClearTrophySelector[i].SetActive(((char) (stageClearData.TrophyList[i] - 1 + (int)'A')).ToString());
