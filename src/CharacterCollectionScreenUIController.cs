@@ -177,7 +177,7 @@ public class CharacterCollectionScreenUIController : DRANETECController
         foreach (var character_val in System.Enum.GetValues(typeof(CharacterAssetManager.CharacterNameEnum)))
         {
             // The enum value -1 is skipped.
-            if((int)character_val == -1)
+            if((int)character_val == (int)CharacterAssetManager.CharacterNameEnum.NONE)
             {
                 continue;
             }

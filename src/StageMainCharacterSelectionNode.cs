@@ -91,7 +91,7 @@ public class StageMainCharacterSelectionNode : StateNode
 						// stage 6, the selection leaves character 1 out, so from there on the
 						// owned list is one place further.
 						int char_idx = (cur_data.ControllerObject as StageScreenUIController).CurrentActiveCharSelectionIdx;
-						if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) <= char_idx)
+						if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf((int)CharacterAssetManager.CharacterNameEnum.MEISA) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf((int)CharacterAssetManager.CharacterNameEnum.MEISA) <= char_idx)
 							char_idx++;
 						SingletonNode<UserStatusManager>.Instance.SetMainCharacter((CharacterAssetManager.CharacterNameEnum)SingletonNode<UserStatusManager>.Instance.UserCharacterList[char_idx]);
 						

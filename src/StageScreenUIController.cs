@@ -153,7 +153,7 @@ public class StageScreenUIController : DRANETECController
 		CurrentActiveCharSelectionIdx = SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(activeMainCharacter);
 		// On area 8, stage 6, populateCharacterSelection leaves character 1 out, so a main character
 		// listed after it sits one place earlier in the selection.
-		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(1) < CurrentActiveCharSelectionIdx)
+		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf((int)CharacterAssetManager.CharacterNameEnum.MEISA) >= 0 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf((int)CharacterAssetManager.CharacterNameEnum.MEISA) < CurrentActiveCharSelectionIdx)
 			CurrentActiveCharSelectionIdx--;
 		// The route to the eighth area is shown once the saved area index reaches 7.
 		if(SingletonNode<UserStatusManager>.Instance.CurrentArea >= 7)
@@ -164,10 +164,10 @@ public class StageScreenUIController : DRANETECController
 		switch(CurrentUIState){
 			case UIStateEnum.GAME_START_STATE:
 				//hibana can't be selected on the final stage, fall back to the default character
-				if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && activeMainCharacter == 1){
+				if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && activeMainCharacter == (int)CharacterAssetManager.CharacterNameEnum.MEISA){
 					// If character 0 is not owned, IndexOf returns -1 and the selection index
 					// becomes invalid.
-					CurrentActiveCharSelectionIdx = SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf(0);
+					CurrentActiveCharSelectionIdx = SingletonNode<UserStatusManager>.Instance.UserCharacterList.IndexOf((int)CharacterAssetManager.CharacterNameEnum.BIISUTO);
 					SingletonNode<UserStatusManager>.Instance.SetMainCharacter(CharacterAssetManager.CharacterNameEnum.BIISUTO);
 				}
 				SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.BGM,false);
@@ -310,7 +310,7 @@ public class StageScreenUIController : DRANETECController
 		int charCount = SingletonNode<UserStatusManager>.Instance.UserCharacterList.Count;
 		// On area 8, stage 6, character 1 is removed from the selectable list, so the upper bound
 		// shrinks by one to match populateCharacterSelection.
-		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.Contains(1))
+		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6 && SingletonNode<UserStatusManager>.Instance.UserCharacterList.Contains((int)CharacterAssetManager.CharacterNameEnum.MEISA))
 			charCount--;
 		if(CurrentActiveCharSelectionIdx + 1 < charCount){
 			CurrentActiveCharSelectionIdx += 1;
@@ -388,7 +388,7 @@ public class StageScreenUIController : DRANETECController
 		// SelectNextMainCharacter. Otherwise CurrentActiveCharSelectionIdx could point past the
 		// end of charList.
 		if(SingletonNode<GamePlayManager>.Instance.CurrentSelectedAreaID == 8 && SingletonNode<GamePlayManager>.Instance.CurrentSelectedStageID == 6){
-			charList.Remove(1);
+			charList.Remove((int)CharacterAssetManager.CharacterNameEnum.MEISA);
 		}
 		// This throws if CurrentActiveCharSelectionIdx is outside charList, for example -1 or past
 		// the end.
