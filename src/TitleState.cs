@@ -83,8 +83,8 @@ public class TitleMainNode : StateNode
 						
 						// Read<bool> gives false when nothing has been stored yet, as on a new
 						// install, and that sends the player to the story.
-						bool flag	= SingletonNode<DataStorageManager>.Instance.Read<bool>("Game.IsNotFirstTimeInstalled");
-						if(flag){
+						bool is_not_first_time_installed	= SingletonNode<DataStorageManager>.Instance.Read<bool>("Game.IsNotFirstTimeInstalled");
+						if(is_not_first_time_installed){
 							// Title.Main is removed only on this path; on the story path
 							// ChangeView swaps it out instead.
 							SingletonNode<ViewManager>.Instance.RemoveView(cur_data.ControllerObject);
