@@ -16,11 +16,11 @@ public class GameMainMainNode : StateNode
 	{
 		this.CurrentState = current_state;
 
-		UIHelpers.UIData title_data = (this.CurrentState as GameMainState).ListOfUI.GetUIData("GameMain.SplashScreen");
-		if(title_data != null)
+		UIHelpers.UIData splash_data = (this.CurrentState as GameMainState).ListOfUI.GetUIData("GameMain.SplashScreen");
+		if(splash_data != null)
 		{
-			title_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.SplashLayer);
-			SingletonNode<ViewManager>.Instance.ChangeView(title_data.ControllerObject);
+			splash_data.LoadPrefabs(SingletonNode<ViewManager>.Instance.SplashLayer);
+			SingletonNode<ViewManager>.Instance.ChangeView(splash_data.ControllerObject);
 		}
 
 		HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]uuid:{3}", DateTime.UtcNow, this.GetType().Name, System.Reflection.MethodBase.GetCurrentMethod().Name,SingletonNode<UserStatusManager>.Instance.GetGUID()));
