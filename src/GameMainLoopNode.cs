@@ -454,10 +454,10 @@ public class GameMainLoopNode : StateNode {
                             if (!is_error) {
                                 // CheckUser runs only after RegisterUser succeeds; both failure
                                 // branches below end in offline mode.
-                                SingletonNode<UserStatusManager>.Instance.CheckUser((bool is_error2, string err_message2) => {
+                                SingletonNode<UserStatusManager>.Instance.CheckUser((bool is_check_error, string check_err_message) => {
                                     
                                     
-                                    if(!is_error2){
+                                    if(!is_check_error){
                                         SingletonNode<GameRoot>.Instance.InitOmotenashi();
                                         cur_data = (CurrentState as GameMainState).ListOfUI.GetUIData("GameMain.LoadingStatusPopUp");
                                         SingletonNode<ViewManager>.Instance.RemoveView(cur_data.ControllerObject, () => {
@@ -468,7 +468,7 @@ public class GameMainLoopNode : StateNode {
                                         });
                                         
                                     }else{
-                                        SingletonNode<ViewManager>.Instance.ShowErrorPopUp(SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_TITLE_TEXT, GameTextAsset.LocalizationTargetEnum.JP), err_message2 == null ? SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_SERVER_FAILURE_TEXT, GameTextAsset.LocalizationTargetEnum.JP) : err_message2, () => {
+                                        SingletonNode<ViewManager>.Instance.ShowErrorPopUp(SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_TITLE_TEXT, GameTextAsset.LocalizationTargetEnum.JP), check_err_message == null ? SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_SERVER_FAILURE_TEXT, GameTextAsset.LocalizationTargetEnum.JP) : check_err_message, () => {
                                             //Going Offline mode
                                             HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]OFFLINE MODE", DateTime.UtcNow, this.GetType().Name, MethodBase.GetCurrentMethod().Name));
                                             SingletonNode<UserStatusManager>.Instance.IsOFFLINEMode = true;
@@ -831,12 +831,12 @@ public class GameMainLoopNode : StateNode {
                 // the popup callback does nothing, so the flow stays on the error.
                 SingletonNode<UserStatusManager>.Instance.RegisterUser((bool is_error) => {
                     if (!is_error) {
-                        SingletonNode<UserStatusManager>.Instance.CheckUser((bool is_error2, string err_message2) => {
-                            if (!is_error2) {
+                        SingletonNode<UserStatusManager>.Instance.CheckUser((bool is_check_error, string check_err_message) => {
+                            if (!is_check_error) {
                                 SingletonNode<GameRoot>.Instance.InitOmotenashi();
                                 spawnTitle();
                             } else {
-                                SingletonNode<ViewManager>.Instance.ShowErrorPopUp(SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_TITLE_TEXT, GameTextAsset.LocalizationTargetEnum.JP), err_message2 == null ? SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_SERVER_FAILURE_TEXT, GameTextAsset.LocalizationTargetEnum.JP) : err_message2, () => {
+                                SingletonNode<ViewManager>.Instance.ShowErrorPopUp(SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_TITLE_TEXT, GameTextAsset.LocalizationTargetEnum.JP), check_err_message == null ? SingletonNode<GameRoot>.Instance.MasterGameText.GetLocalizationText(GameTextAsset.GameTextIDEnum.ERROR_DATA_RESTORE_SERVER_FAILURE_TEXT, GameTextAsset.LocalizationTargetEnum.JP) : check_err_message, () => {
                                     
                                 });
                             }
