@@ -36,7 +36,7 @@ public class DataStorageManager : SingletonNode<DataStorageManager>
 		if (storedObject.ContainsKey (key)) {
 			return (T)Convert.ChangeType (storedObject [key], typeof(T));
 		}
-		return (T)default(T);
+		return default(T);
 	}
 	private byte[] Serialize(object target_obj){
 		this.bf.Serialize (this.ms, target_obj); //Serialize obj into ms
@@ -262,8 +262,6 @@ public class DataStorageManager : SingletonNode<DataStorageManager>
 				hashed_key = UserStatusManager.UserStatusSaveKeyEnum.USER_STATUS_CHARACTER_LIST_BOOK_STATUS.ToString ().GetHashCode ().ToString ();
 				if(obj.TryGetValue(hashed_key,out v) == true){
 					if (v is List<object>) {
-						Dictionary<int,int> data_dict =
-							new Dictionary<int, int>();
 						foreach (var item in (v as List<object>)) {
 							if (item is string) {
 								//USER_STATUS_CHARACTER_LIST_BOOK_STATUS json format must be string array
