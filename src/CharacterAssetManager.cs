@@ -114,8 +114,7 @@ public class CharacterAssetManager : SingletonNode<CharacterAssetManager>
 
 	public CharacterSet GetCharSet(CharacterNameEnum id)
 	{
-		CharacterSet setField = charSetList.FirstOrDefault(x => x.Name == id);
-		return setField;
+		return charSetList.FirstOrDefault(x => x.Name == id);
 	}
 
 
