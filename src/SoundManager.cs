@@ -210,8 +210,8 @@ public class SoundManager : SingletonNode<SoundManager> {
 		SingletonNode<SoundManager>.Instance.Mute(SoundClipData.ClipType.SE, isSEMute, true);	
 
 		// For example a stored step of 5 gives full volume 1.0 and a step of 0 gives silence.
-		SetVolume((float)bgm_vol/5.0f, SoundClipData.ClipType.BGM);
-		SetVolume((float)se_vol/5.0f,  SoundClipData.ClipType.SE);
+		SetVolume(bgm_vol/5.0f, SoundClipData.ClipType.BGM);
+		SetVolume(se_vol/5.0f,  SoundClipData.ClipType.SE);
 
 	}
 
@@ -232,8 +232,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 			// Passing the stored slot to Play keeps the handle bound to the same pool index
 			// instead of taking a new free one; a clip that has ended is played again there.
 			if (this.audioSourceList [sound_id].IsPausing || is_different || !this.audioSourceList [sound_id].Source.isPlaying) {
-				int slot_id = sound_id;
-				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, pitch, audio_type, slot_id);
+				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, pitch, audio_type, sound_id);
 			}
 		}else {
 			sound_id = Play(getUISoundClipData(clip_name).UIClip, volume, loop, fade_in, pitch, audio_type);
@@ -269,8 +268,7 @@ public class SoundManager : SingletonNode<SoundManager> {
 		if (this.slotKeyHandleList.ContainsKey (handle_id)) {
 			sound_id = this.slotKeyHandleList [handle_id];
 			if (this.audioSourceList [sound_id].IsPausing || !this.audioSourceList [sound_id].Source.isPlaying) {
-				int slot_id = sound_id;
-				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, 1.0f, SoundClipData.ClipType.BGM, slot_id);
+				Play (this.getUISoundClipData (clip_name).UIClip, volume, loop, fade_in, 1.0f, SoundClipData.ClipType.BGM, sound_id);
 			}
 		}else {
 			sound_id = Play(getUISoundClipData(clip_name).UIClip, volume, loop, fade_in, 1.0f, SoundClipData.ClipType.BGM);
