@@ -176,12 +176,12 @@ public class SoundManager : SingletonNode<SoundManager> {
 
 		// The stored flag is false when nothing has been saved yet, so this value is true on every
 		// launch after the defaults are written.
-		bool is_first_time = SingletonNode<DataStorageManager>.Instance.Read<bool>("Game.IsNotFirstTimeInstalled");
+		bool is_not_first_time = SingletonNode<DataStorageManager>.Instance.Read<bool>("Game.IsNotFirstTimeInstalled");
 
 		int bgm_vol;
 		int se_vol;
 
-		if(!is_first_time) {
+		if(!is_not_first_time) {
 			//default setting first time...
 			HelperTools.DebugLog(string.Format("{0} :p[{1}::{2}]First Time", DateTime.UtcNow.ToString (), GetType ().Name, System.Reflection.MethodBase.GetCurrentMethod().Name), HelperTools.ConsoleColor.WHITE);
 			isBGMMute 	= false;
