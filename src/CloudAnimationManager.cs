@@ -18,33 +18,33 @@ public class CloudAnimationManager : MonoBehaviour {
 	}
 
 	public void Resuffle() {
-		float y_base = 0;
+		float x_base = 0;
 		
 		foreach (CloudAnimationController tc in topCloudList) {
 			// Each cloud is moved 300 units further right than the one before, plus a random
 			// offset, so a layer spreads out instead of clumping.
-			tc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+y_base,Random.Range(315f,380f),0);
+			tc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+x_base,Random.Range(315f,380f),0);
 			tc.gameObject.SetActive(true);
 			tc.Play();
-			y_base +=300;
+			x_base +=300;
 		}
-		y_base = 0;
+		x_base = 0;
 		foreach (CloudAnimationController dc in bottomCloudList) {
 			// Random.Range is also fine with its bounds reversed, so the y value comes out between
 			// -390 and -309.
-			dc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+y_base,Random.Range(-309f,-390f),0);			
+			dc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+x_base,Random.Range(-309f,-390f),0);			
 			dc.gameObject.SetActive(true);
 			dc.Play();		
-			y_base +=300;
+			x_base +=300;
 		}
 		
-		y_base = 0;
+		x_base = 0;
 		foreach (CloudAnimationController mc in middleCloudList) {
-			mc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+y_base,Random.Range(203f,-203f),0);			
+			mc.gameObject.transform.localPosition = new Vector3(Random.Range(-340f,10f)+x_base,Random.Range(203f,-203f),0);			
 			mc.gameObject.SetActive(true);
 			mc.Play();				
 			// Middle clouds are spaced closer together, 200 units apart.
-			y_base +=200;
+			x_base +=200;
 		}
 	}
 	
